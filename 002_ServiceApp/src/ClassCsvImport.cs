@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using ServiceApp.DatabaseAccess;
+using System.IO;
+using ServiceApp;
+using System.ComponentModel;
+using ServiceApp;
+using ServiceApp;
+
+namespace ServiceApp
+{
+    class ClassCsvImport
+    {
+        /// <summary>
+        /// Shared by every import. It must be set before MakeImport is called. If it is left as
+        /// '\0', the split in ImportToDb still uses it, because its string form is never empty.
+        /// </summary>
+        public static char separator;
+
+        /// <summary>
+        /// Maps a table tag to its packet and column layout. GetAvaibleTablesToImport throws
+        /// KeyNotFoundException for an unknown tag.
+        /// </summary>
+        public static Dictionary<string, TableNameEntry> m_TranslateCsvToTableName = new Dictionary<string, TableNameEntry>();
+
+        public static bool MakeImport(string csvFileName, TableEntry[] toImport, DBDataExchange dataBase, Dictionary<string, Packet> AvailablePackets, bool dropTable, bool pluAndDeposit, BackgroundWorker worker)
+        {
+            // The loop returns on its first pass, so only toImport[0] is imported. An empty array
+            // returns false.
+            for (int i = 0; i < toImport.Length; i++)
+            {
+                Packet pack = AvailablePackets[toImport[i].TableDefEntry.PacketId];
+                // The length is End minus Start. The offset is in bytes, counted as characters
+                // plus 2 for CRLF.
+                return ClassImportCsv.ImportToDb(pack.DbTablename, toImport[i].TableDefEntry.DbColumnNames, null, csvFileName, toImport[i].DataStartPosiotion, toImport[i].DataEndPosiotion - toImport[i].DataStartPosiotion, dataBase, pack, toImport[i].TableDefEntry.columnIsNullIfIsEqual, dropTable, pluAndDeposit, separator, 0 , true, worker);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Returns at most one entry, for selectedTable. It covers the byte range after the first
+        /// skip lines, up to the end of the file. If that range is empty, the result is empty.
+        /// </summary>
+        public static TableEntry[] GetAvaibleTablesToImport(string csvFileName, int skip, string selectedTable)
+        {
+            string line;
+            TableEntry te = null;
+            long wskaznikPozycjiPoczatku = 0, wskaznikPozycjiKonca = 0;
+
+            try
+            {
+                StreamReader sr = new StreamReader(csvFileName, System.Text.Encoding.Default);
+
+                
+                List<TableEntry> tablesToImport = new List<TableEntry>();
+                List<TableEntry> tablesToImport1 = new List<TableEntry>();
+
+                for (int i = 0; i < skip; i++)
+                {
+                    line = sr.ReadLine();
+                    // Assumes CRLF line endings and one byte per character. Multibyte characters
+                    // or LF-only files make the offsets drift. Example: skip=1 with header "a;b"
+                    // gives a start of 5.
+                    wskaznikPozycjiKonca += line.Length + 2;
+                }
+                te = new TableEntry();
+                te.DataStartPosiotion = wskaznikPozycjiKonca;
+                te.TagInFile = selectedTable;
+                te.TableDefEntry = ClassCsvImport.m_TranslateCsvToTableName[selectedTable];
+
+                while (!sr.EndOfStream)
+                {
+                    line = sr.ReadLine();
+                    wskaznikPozycjiKonca += line.Length + 2;
+
+                    // The last line is never checked against the length test, but its length is
+                    // already counted in wskaznikPozycjiKonca.
+                    if ((sr.EndOfStream))
+                    {
+                        break;
+                    }
+                    if (line.Length > 0 )
+                    {
+                        te.DataEndPosiotion = wskaznikPozycjiPoczatku;
+                        wskaznikPozycjiPoczatku = wskaznikPozycjiKonca;
+
+                    }
+
+                }
+                if (te != null)
+                {
+                    // This overwrites the End found in the loop, so the range always runs to the
+                    // end of the file.
+                    te.DataEndPosiotion = wskaznikPozycjiKonca;
+                    if (te.DataStartPosiotion != te.DataEndPosiotion)
+                    {
+                        tablesToImport.Add(te);
+                    }
+
+
+                }
+                sr.Close();
+
+                foreach (TableEntry s in tablesToImport)
+                {
+                    if (s.DataEndPosiotion != s.DataStartPosiotion)
+                    {
+                        tablesToImport1.Add(s);
+                    }
+                }
+                return tablesToImport1.ToArray();
+            }
+            catch (Exception e)
+            {
+                // The message tells the user to close the file and try again, because an open file
+                // is the usual cause of failure here. The exception is then rethrown to the
+                // caller.
+                string coMoze = e.Message.ToString() + "\n Zamknij plik a następnie spróbuj ponownie";
+                System.Windows.MessageBox.Show(coMoze);
+                throw e;
+            }
+        }
+    }
+
+    public class TableEntry
+    {
+        public string TagInFile;
+        public long DataStartPosiotion;
+        public long DataEndPosiotion;
+        public TableNameEntry TableDefEntry;
+
+        public override string ToString()
+        {
+
+            return TableDefEntry.DisplayTableName;
+        }
+    }
+
+    public struct TableNameEntry
+    {
+        public string PacketId;
+        public string DisplayTableName;
+        public List<string> DbColumnNames;
+        public Dictionary<string, string> columnIsNullIfIsEqual;
+
+        public TableNameEntry(string PacketId, string DisplayTableName, List<string> collDef, Dictionary<string, string> columnIsNullIfIsEqual)
+        {
+            DbColumnNames = collDef;
+            this.PacketId = PacketId;
+            this.DisplayTableName = DisplayTableName;
+            this.columnIsNullIfIsEqual = columnIsNullIfIsEqual;
+        }
+    }
+
+
+}

@@ -1,0 +1,35 @@
+using System;
+
+namespace TypesLib {
+    public class ClassGlobalException : Exception {
+        public enum ExceptionType {
+            NONE = 0,
+            FIELDS_VALIDATING_FAIL,
+            IN_ADD_MODE_TRY_TO_OVERIDE_EXISTING_RECORD,
+            IN_EDIT_MODE_TRY_TO_ADD_NEW_RECORD,
+            NAME_NOT_UNIQUE,
+            INDEX_NOT_UNIQUE,
+            OTHER
+        }
+
+        private ExceptionType m_ExType;
+        private string m_ExMessgae;
+
+        public ClassGlobalException.ExceptionType ExType {
+            get { return m_ExType; }
+        }
+
+        public String ExMessgae {
+            get { return m_ExMessgae; }
+        }
+
+        /// <summary>
+        /// The base constructor gets no message, so Exception.Message holds default text; the given
+        /// text is only in ExMessgae.
+        /// </summary>
+        public ClassGlobalException(ExceptionType type, String message) {
+            m_ExType = type;
+            m_ExMessgae = message;
+        }
+    }
+}
