@@ -49,9 +49,9 @@ namespace ComponentsLib.DesignUserControls
                 }
                 
                 Boolean active = false;
-                // With an INT_BOOL field, only the value 1 means active. Any other number clears
+                // With an int field, only the value 1 means active. Any other number clears
                 // the box.
-                if (values.Get("Active").Type == DataCollection.DataFieldType.INT_BOOL)
+                if (values.Get("Active").Type == DataCollection.DataFieldType.DataFieldInt)
                 {
                     if ((int)values.Get("Active").Value == 1)
                         active = true;

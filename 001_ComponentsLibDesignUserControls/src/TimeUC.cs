@@ -50,7 +50,7 @@ namespace ComponentsLib.DesignUserControls
     {
       if(values != null)
       {
-        if (values.Get(ConnectionWithField).Type == DataCollection.DataFieldType.fdtString)
+        if (values.Get(ConnectionWithField).Type == DataCollection.DataFieldType.DataFieldString)
         {
           // Strings of any other length are ignored and the picker keeps its value.
           if (values.Get(ConnectionWithField).Value.ToString().Length == 4)

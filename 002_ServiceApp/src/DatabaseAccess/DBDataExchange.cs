@@ -72,15 +72,14 @@ namespace ServiceApp.DatabaseAccess
 		{
 			switch (type)
 			{
-				case TypesLib.DataCollection.DataFieldType.INT: return DbDataTypes.DBInteger;
-				case TypesLib.DataCollection.DataFieldType.STR: return DbDataTypes.DBText;
-				case TypesLib.DataCollection.DataFieldType.INT_STR: return DbDataTypes.DBInteger;
-				case TypesLib.DataCollection.DataFieldType.NULL: return DbDataTypes.DBNull;
-                case TypesLib.DataCollection.DataFieldType.DECIMAL: return DbDataTypes.DBDecimal;
-                case TypesLib.DataCollection.DataFieldType.DATE_TIME: return DbDataTypes.DBDateTime;
-				case TypesLib.DataCollection.DataFieldType.BOOL: return DbDataTypes.DBBool;
-                case TypesLib.DataCollection.DataFieldType.TIME: return DbDataTypes.DBInteger;
-				case TypesLib.DataCollection.DataFieldType.TAX: return DbDataTypes.DBInteger;
+				case TypesLib.DataCollection.DataFieldType.DataFieldInt: return DbDataTypes.DBInteger;
+				case TypesLib.DataCollection.DataFieldType.DataFieldString: return DbDataTypes.DBText;
+				case TypesLib.DataCollection.DataFieldType.DataFieldChar: return DbDataTypes.DBInteger;
+				case TypesLib.DataCollection.DataFieldType.DataFieldNull: return DbDataTypes.DBNull;
+                case TypesLib.DataCollection.DataFieldType.DataFieldCurrency: return DbDataTypes.DBDecimal;
+                case TypesLib.DataCollection.DataFieldType.DateTime: return DbDataTypes.DBDateTime;
+				case TypesLib.DataCollection.DataFieldType.DataFieldBool: return DbDataTypes.DBBool;
+				case TypesLib.DataCollection.DataFieldType.DataFieldTaxRate: return DbDataTypes.DBInteger;
 				default:
 					return DbDataTypes.DBUnknown;
 			}
@@ -90,15 +89,14 @@ namespace ServiceApp.DatabaseAccess
         {
             switch (type)
             {
-                case TypesLib.DataCollection.DataFieldType.INT: return "INTEGER";
-                case TypesLib.DataCollection.DataFieldType.STR: return "TEXT";
-                case TypesLib.DataCollection.DataFieldType.INT_STR: return "TEXT";
-                case TypesLib.DataCollection.DataFieldType.NULL: return "";
-                case TypesLib.DataCollection.DataFieldType.DECIMAL: return "NUMERIC";
-                case TypesLib.DataCollection.DataFieldType.BOOL: return "BOOL";
-                case TypesLib.DataCollection.DataFieldType.DATE_TIME: return "DATETIME";
-                case TypesLib.DataCollection.DataFieldType.TIME: return "INTEGER";
-                case TypesLib.DataCollection.DataFieldType.TAX: return "NUMERIC";
+                case TypesLib.DataCollection.DataFieldType.DataFieldInt: return "INTEGER";
+                case TypesLib.DataCollection.DataFieldType.DataFieldString: return "TEXT";
+                case TypesLib.DataCollection.DataFieldType.DataFieldChar: return "TEXT";
+                case TypesLib.DataCollection.DataFieldType.DataFieldNull: return "";
+                case TypesLib.DataCollection.DataFieldType.DataFieldCurrency: return "NUMERIC";
+                case TypesLib.DataCollection.DataFieldType.DataFieldBool: return "BOOL";
+                case TypesLib.DataCollection.DataFieldType.DateTime: return "DATETIME";
+                case TypesLib.DataCollection.DataFieldType.DataFieldTaxRate: return "NUMERIC";
 
                 default:
                     return "";
@@ -174,7 +172,7 @@ namespace ServiceApp.DatabaseAccess
 				string[] parts = FullColumnName.Split('!');
 				if (parts.Length >= 2)
 				{
-					DataCollectionDataType = TypesLib.DataCollection.DataFieldType.GENERIC;
+					DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldObject;
 					DataType = DataCollectionTypeToDbType(DataCollectionDataType);
 
 					ColumnName = parts[1];
@@ -231,24 +229,24 @@ namespace ServiceApp.DatabaseAccess
 					{
 						case "INTEGER":
 							DataType = DbDataTypes.DBInteger;
-							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.INT;
+							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldInt;
 							break;
 						case "TEXT":
 							DataType = DbDataTypes.DBText;
-							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.STR;
+							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldString;
 							break;
 						case "DOUBLE":
 						case "NUMERIC":
 							DataType = DbDataTypes.DBDecimal;
-							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DECIMAL;
+							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldCurrency;
 							break;
 						case "BOOLEAN":
 							DataType = DbDataTypes.DBBool;
-							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.BOOL;
+							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldBool;
 							break;
 						default:
 							DataType = DbDataTypes.DBUnknown;
-							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.GENERIC;
+							DataCollectionDataType = TypesLib.DataCollection.DataFieldType.DataFieldObject;
 							break;
 					}
 				}
@@ -515,12 +513,12 @@ namespace ServiceApp.DatabaseAccess
                     if (handle.RecordReader.GetName(i).ToUpper() == "ROWID")
                     {
                         data.Add(handle.RecordReader.GetName(i),
-                          TypesLib.DataCollection.DataFieldType.ROW_ID, handle.RecordReader.GetValue(i), false);
+                          TypesLib.DataCollection.DataFieldType.DataFieldIntDbRowId, handle.RecordReader.GetValue(i), false);
                     }
                     else
                     {
                         data.Add(handle.RecordReader.GetName(i),
-                            TypesLib.DataCollection.DataFieldType.NULL, handle.RecordReader.GetValue(i), false);
+                            TypesLib.DataCollection.DataFieldType.DataFieldNull, handle.RecordReader.GetValue(i), false);
                     }
                 }
             }
@@ -693,29 +691,29 @@ namespace ServiceApp.DatabaseAccess
             switch (packetFieldType)
             {
                 case "str":
-                    return TypesLib.DataCollection.DataFieldType.STR;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldString;
                 case "char":
-                    return TypesLib.DataCollection.DataFieldType.INT_STR;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldChar;
                 case "int":
-                    return TypesLib.DataCollection.DataFieldType.INT;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldInt;
                 case "tax":
-                    return TypesLib.DataCollection.DataFieldType.TAX;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldTaxRate;
                 case "date":
-                    return TypesLib.DataCollection.DataFieldType.DATE_TIME;
+                    return TypesLib.DataCollection.DataFieldType.DateTime;
                 case "datetime":
-                    return TypesLib.DataCollection.DataFieldType.DATE_TIME;
+                    return TypesLib.DataCollection.DataFieldType.DateTime;
                 case "time":
-                    return TypesLib.DataCollection.DataFieldType.DATE_TIME;
+                    return TypesLib.DataCollection.DataFieldType.DateTime;
                 case "bool":
-                    return TypesLib.DataCollection.DataFieldType.BOOL;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldBool;
                 case "amount":
-                    return TypesLib.DataCollection.DataFieldType.AMOUNT;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldAmountPLU;
                 case "totaltax":
-                    return TypesLib.DataCollection.DataFieldType.TOTAL_TAX;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldPTUTotal;
                 case "curr":
-                    return TypesLib.DataCollection.DataFieldType.DECIMAL;
+                    return TypesLib.DataCollection.DataFieldType.DataFieldCurrency;
 				case "cashID":
-					return TypesLib.DataCollection.DataFieldType.INT;
+					return TypesLib.DataCollection.DataFieldType.DataFieldInt;
             }
             throw new Exception("Unknown packet field type");
         }
@@ -1028,7 +1026,7 @@ namespace ServiceApp.DatabaseAccess
                                 break;
                             
                             case "BITS_TO_INT":
-                                data.ConvertToType(parent.SubVirtualItems[i].ColumnName, TypesLib.DataCollection.DataFieldType.BOOL);
+                                data.ConvertToType(parent.SubVirtualItems[i].ColumnName, TypesLib.DataCollection.DataFieldType.DataFieldBool);
                                 if(calculatedValue==null)
                                 {
                                     calculatedValue = 0;
@@ -1046,7 +1044,7 @@ namespace ServiceApp.DatabaseAccess
                                 break;
                             
                             case "INT_OFFSET":
-                                data.ConvertToType(parent.SubVirtualItems[i].ColumnName, TypesLib.DataCollection.DataFieldType.INT);
+                                data.ConvertToType(parent.SubVirtualItems[i].ColumnName, TypesLib.DataCollection.DataFieldType.DataFieldInt);
                                 calculatedValue = ((int)data.Get(parent.SubVirtualItems[i].ColumnName).Value) - int.Parse(parent.SubVirtualItems[i].Flags);
                                 break;
 

@@ -9,7 +9,16 @@ namespace TypesLib {
             IN_EDIT_MODE_TRY_TO_ADD_NEW_RECORD,
             NAME_NOT_UNIQUE,
             INDEX_NOT_UNIQUE,
-            OTHER
+            OTHER,
+            // names used by ControlsDataExchange
+            AlreadyExists = IN_ADD_MODE_TRY_TO_OVERIDE_EXISTING_RECORD,
+            DoesNotExists = IN_EDIT_MODE_TRY_TO_ADD_NEW_RECORD,
+            // names used by MainWindow
+            ITEM_EXISTS = IN_ADD_MODE_TRY_TO_OVERIDE_EXISTING_RECORD,
+            WARN_ADD_IN_EDIT = IN_EDIT_MODE_TRY_TO_ADD_NEW_RECORD,
+            WARN_VALIDATION = FIELDS_VALIDATING_FAIL,
+            DUPLICITE_NAME = NAME_NOT_UNIQUE,
+            DUPLICITE_INDEX = INDEX_NOT_UNIQUE
         }
 
         private ExceptionType m_ExType;

@@ -30,14 +30,20 @@ namespace TypesLib
     public delegate String GetValueFromConfigDB(String callerName, ValueStoredInDb_Category category, ValueStoredInDb_Scope scope, String valueName);
     public enum ValueStoredInDb_Category
     {
-        DefaultFieldValue
+        DefaultFieldValue,
+        // name used by ControlsDataExchange and DBDataExchange
+        COMMON = DefaultFieldValue
     };
 
     public enum ValueStoredInDb_Scope
     {
         Global,
         Form,
-        Control
+        Control,
+        // names used by ControlsDataExchange
+        Default = Global,
+        PerPacket = Form,
+        PerOcurrence = Control
     };
     /// <summary>
     /// This enumeration hold data exchange IO places in the 4 layers
@@ -59,7 +65,32 @@ namespace TypesLib
         TO_DATABASE_AND_PARAMS,
         DATABASE_WITHOUT_NOTIFICATION,
         DEVICE_UNTIL_ANY_DATA,
-        FILE_SYSTEM
+        FILE_SYSTEM,
+        // names of other versions of the controls
+        Config,
+        Db,
+        stdUint32,
+        stdNone,
+        // names used by ControlsDataExchange
+        none = NULL,
+        DEVICE_PROTOCOL = DEVICE,
+        CONTROL = CONTROLS,
+        Events = PARAM,
+        MasterControlData = CONTROLS_EXCLUDING_MASTERDATASOURCER,
+        XMLReport = TO_REAPORT_IN_PARAM,
+        UpdateMasterControl = TO_MASTERDATASOURCE,
+        MergeFromMasterControl = TO_DATABASE_AND_PARAMS,
+        DATABASE_NO_FOLLOW = DATABASE_WITHOUT_NOTIFICATION,
+        DEVICE_PROTOCOL_AUTO = DEVICE_UNTIL_ANY_DATA,
+        FSIMPEXPFile = FILE_SYSTEM,
+        // names used by MainWindow
+        BD_STORAGE = NULL,
+        CONTROLS_STORAGE = DATABASE,
+        TEMPORARY_IN_CONTROLS_STORAGE = DEVICE,
+        NO_DATA = CONTROLS,
+        OPERATORS_RAPORT = TO_REAPORT_IN_PARAM,
+        CONTROLS_CRITERIA_SINGLE_PERIOD = DEVICE_UNTIL_ANY_DATA,
+        FS_STORAGE = FILE_SYSTEM
     }
 
     /// <summary>
@@ -122,7 +153,15 @@ namespace TypesLib
         ABORT_CURRENT_EDITING_IN_GRID,
         SAVE_CURRENT_EDITING_IN_GRID,
         INSERT_NEW,
-        REMOVE_SELECTED_ROW
+        REMOVE_SELECTED_ROW,
+        // name of other versions of the controls
+        deeValueChanged,
+        // names used by ControlsDataExchange
+        dataNotAvailable = DB_WAS_UPDATED,
+        dataEnd = DB_WAS_UPDATED_FROM_DEVICE,
+        insertCancel = ABORT_CURRENT_EDITING_IN_GRID,
+        insertOk = SAVE_CURRENT_EDITING_IN_GRID,
+        addNew = INSERT_NEW
     }
 
     /// <summary>
@@ -166,7 +205,20 @@ namespace TypesLib
         EVENT,
         ADD,
         UPDATE,
-        UPDATE_BY_ROWID
+        UPDATE_BY_ROWID,
+        // names of other versions of the controls
+        Insert,
+        odtEditRequest,
+        // names used by ControlsDataExchange
+        doRead = ADD_OR_UPDATE,
+        doWrite = DELETE,
+        doEvent = EVENT,
+        doAdd = ADD,
+        doUpdate = UPDATE,
+        doInsert = UPDATE_BY_ROWID,
+        // names used by MainWindow
+        NO_OPERATION = ADD_OR_UPDATE,
+        DROP_TABLE_CREATE = DELETE
     }
 
     
@@ -194,7 +246,46 @@ namespace TypesLib
         /// </summary>
         DATA_SOURCE_FOR_SINGLE_DELETE,
         DATA_SOURCE_FOR_MULTIPLE_DELETE,
-        ROWID
-
+        ROWID,
+        // names of other versions of the controls
+        ClearAllDiscounts,
+        Configinit,
+        DATA_EXCHANGE_ONLINE_START,
+        DELETE_ALL,
+        DELETE_DATAGRIDROW,
+        DELETE_ONE,
+        DeleteAll,
+        DeleteDiscounts,
+        DeletePluById,
+        FacordDataSet,
+        FromUIToStorage,
+        OFP_Graphic_Logo,
+        OFP_Graphic_Logo_No_Stop,
+        OpenElzabIIIUpgrade,
+        READ,
+        READ_FROM_FILE,
+        Read,
+        Read_OverwriteMode,
+        ReadConfig,
+        ReadableSchema,
+        SET_ONLY,
+        Schema,
+        SendForUI,
+        ShutdownWrite,
+        SoftwareProfile,
+        UpdateConfig,
+        WRITE_TO_DEVICE,
+        detErrorMessages,
+        detMultimodeEdit,
+        detNone,
+        detSynonymSelector,
+        // names used by ControlsDataExchange
+        normal = MULTIPLE,
+        initial = SINGLE,
+        masterdata = ROWID,
+        complete = FOR_START,
+        // names used by MainWindow
+        DATA_BASE = MULTIPLE,
+        CONTROLS = SINGLE
     };    
 }
