@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using TypesLib;
-using NorberiaUtils;
 using System.Drawing;
 
 namespace ComponentsLib.DesignUserControls 

@@ -480,7 +480,7 @@ namespace ComponentsLib.DesignUserControls
 			int cnt = linesGroupBox.Controls.Count;
 
 			int lineIDX = ((ILineComponent)(UserControl)linesGroupBox.Controls[cnt - 1]).LineID;
-			UserControl control = LineFactory.Get(printoutID, lineIDX);
+			UserControl control = (UserControl)linesGroupBox.Controls[cnt - 1];
 
 			ILineComponent cmp = (ILineComponent)control;
 

@@ -1,4 +1,3 @@
-using NorberiaUtils;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using NorberiaUtils;
 using System.Windows.Forms;
 using TypesLib;
 

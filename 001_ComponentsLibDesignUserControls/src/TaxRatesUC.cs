@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using ComponentsLib.Properties;
-using SergeUtils;
 using TypesLib;
 
 

@@ -6,7 +6,7 @@ namespace ComponentsLib.DesignUserControls {
     /// Binding record for one product; every property setter raises PropertyChanged with its own
     /// name, even when the value is unchanged.
     /// </summary>
-    class PLU_Bind : INotifyPropertyChanged {
+    class PLU : INotifyPropertyChanged, IComparable<PLU> {
         private int task;
         public int Task {
             get { return task; }
@@ -77,8 +77,18 @@ namespace ComponentsLib.DesignUserControls {
             get { return keyCode; }
             set { keyCode = value; NotifyPropertyChanged("KeyCode"); }
         }
+        private int discountIndex;
+        public int DiscountIndex {
+            get { return discountIndex; }
+            set { discountIndex = value; NotifyPropertyChanged("DiscountIndex"); }
+        }
+        private int descriptionIndex;
+        public int DescriptionIndex {
+            get { return descriptionIndex; }
+            set { descriptionIndex = value; NotifyPropertyChanged("DescriptionIndex"); }
+        }
 
-        public PLU_Bind() {
+        public PLU() {
             task = 1;
             ean = "";
             // -1 marks a record that has no index assigned yet.
@@ -104,7 +114,7 @@ namespace ComponentsLib.DesignUserControls {
         /// Assigns fields directly, so building a record raises no PropertyChanged. Null strings
         /// are stored as given; a null Tandem later breaks CompareTo.
         /// </summary>
-        public PLU_Bind(int task, string ean, int index, string name, string price, string ptu, int precision, int flags,
+        public PLU(int task, string ean, int index, string name, string price, string ptu, int precision, int flags,
                         int department, int halo, string tandem, int unit, string quantity, int keyCode) {
             this.task = task;
             this.ean = ean;
@@ -122,13 +132,21 @@ namespace ComponentsLib.DesignUserControls {
             this.keyCode = keyCode;
         }
 
+        public PLU(int task, string ean, int index, string name, string price, string ptu, int precision, int flags,
+                        int department, int halo, string tandem, int unit, string quantity, int keyCode,
+                        int discountIndex, int descriptionIndex)
+            : this(task, ean, index, name, price, ptu, precision, flags, department, halo, tandem, unit, quantity, keyCode) {
+            this.discountIndex = discountIndex;
+            this.descriptionIndex = descriptionIndex;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// Orders by Tandem: a shorter string sorts first, so "9" comes before "10" without
         /// parsing; equal lengths compare as integers. Two empty values are equal. Equal-length
         /// non-numeric text makes Int32.Parse throw, and a null Tandem on either side throws.
         /// </summary>
-        public int CompareTo(PLU_Bind other) {
+        public int CompareTo(PLU other) {
             if (tandem.Length < other.tandem.Length) return -1;
             else if (tandem.Length == other.tandem.Length) {
                 if (tandem.Length != 0) return Int32.Parse(tandem).CompareTo(Int32.Parse(other.tandem));
