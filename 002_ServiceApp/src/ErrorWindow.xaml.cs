@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using ComponentsLibWPF.DesignUserControls;
 using Ionic.Zip;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
-using ComponentsLibWPF.DesignUserControls;
 using Ionic.Zip;
 using System.Windows;
 using System.Windows.Controls;

@@ -72,7 +72,7 @@ namespace ServiceApp
 
                     ms.Write(buffer, 0, read);
                     //ДОДАВ ВИКЛИК ПОДІЙ
-                    ea.downloaded = read;
+                    ea.downloaded += read;
                     ea.total = TotalBytes;
                     if(bytesDownloaded!=null)
                         bytesDownloaded(ea);
