@@ -146,9 +146,7 @@ namespace ServiceApp
                         System.Windows.Forms.OpenFileDialog openFile = new System.Windows.Forms.OpenFileDialog();
                         openFile.CheckFileExists = true;
                         if (openFile.ShowDialog() != System.Windows.Forms.DialogResult.OK) return false;
-                        // The chosen import file goes into m_selectedDir, not m_selectedFile.
-                        // Callers read it through SelectedDir.
-                        m_selectedDir = openFile.FileName;
+                        m_selectedFile = openFile.FileName;
                     }
                     else
                     {

@@ -171,7 +171,12 @@ namespace ServiceApp
             ShowReportDateRanges = 1,
             ShowReportNumRanges = 2,
             ShowReportType = 4,
-            ShowReportSequence = 8
+            ShowReportSequence = 8,
+            // names used by MainWindow
+            DateRange = ShowReportDateRanges,
+            NumRange = ShowReportNumRanges,
+            ReportType = ShowReportType,
+            Sequence = ShowReportSequence
         }
 
     }

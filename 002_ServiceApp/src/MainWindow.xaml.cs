@@ -14,7 +14,6 @@ using ComponentsLib.DesignUserControls.ReportUCs;
 using TypesLib;
 using System.Collections.Specialized;
 using ServiceApp.DatabaseAccess;
-using ServiceApp.EditForms;
 using System.IO;
 
 namespace ServiceApp
@@ -529,7 +528,6 @@ namespace ServiceApp
                     return;
                 }
                 dbItem2.DbUsed = DateTime.Now;
-                AppSettings.LastOpenDatabase = dbItem2.GetSettings();
                 GlobalSettings.defaultDBlocationAndName = dbItem2.DbPath;
 
                 // The display name is the last path segment without ".db". For example,
@@ -537,6 +535,7 @@ namespace ServiceApp
                 string[] dbPathFrag = dbItem2.DbPath.Split(new char[] { '\\' });
                 dbItem2.DbName = dbPathFrag[dbPathFrag.Length - 1];
                 dbItem2.DbName = dbItem2.DbName.Replace(".db", "");
+                AppSettings.LastOpenDatabase = dbItem2.GetSettings();
 
                 dbDataExchange = new DBDataExchange(dbItem2.DbPath);
 
@@ -590,11 +589,12 @@ namespace ServiceApp
                         CreateEditForm(SelectedMenuItemField, true);
                     }
                 }
+                DatabasesComboBox.SelectionChanged -= DatabasesComboBox_SelectionChanged;
                 this.DatabasesComboBox.SelectedItem = dbItem2.DbName;
+                DatabasesComboBox.SelectionChanged += DatabasesComboBox_SelectionChanged;
                 // A newly created database skips the version check.
                 if (controlItem.Title != ServiceApp.Properties.Resources.Create_new)//bez sprawdzania w przypadku bazy nowo utworzonej
                     checkUpdated(dbItem2);
-                DatabasesComboBox.SelectionChanged += DatabasesComboBox_SelectionChanged;
             }
             catch (Exception)
             {
@@ -865,7 +865,7 @@ namespace ServiceApp
 
             SelectedMenuItemField = menuItem;
 
-            if (UserControlArea.Child != null)
+            if (UserControlArea.Child != null && UserControlArea.Child != report && UserControlArea.Child != keyboardUC)
                 UserControlArea.Child.Dispose();
 
             this.UserControlArea.Child = null;
@@ -1007,7 +1007,7 @@ namespace ServiceApp
                         if(!Properties.Settings.Default.ShowStartupHelp)
                         ((HelpUC)basicUserControl).markCheckbox();
                     }
-                    if (this.UserControlArea.Child != null)
+                    if (this.UserControlArea.Child != null && UserControlArea.Child != report && UserControlArea.Child != keyboardUC)
                         this.UserControlArea.Child.Dispose();
                     UserControlArea.Child = basicUserControl;
                     // The hosted control itself goes first in the list.
@@ -1099,7 +1099,7 @@ namespace ServiceApp
             AppSettings.LastPacketId = SelectedMenuItemField.PacketID;
             AppSettings.Save();
 
-            if (this.UserControlArea.Child != null)
+            if (this.UserControlArea.Child != null && UserControlArea.Child != report && UserControlArea.Child != keyboardUC)
                 this.UserControlArea.Child.Dispose();
 
             this.UserControlArea.Child = null;
@@ -1135,7 +1135,7 @@ namespace ServiceApp
             foreach(UserControlExpander cnt in MenuDeviceArea.Children ){
                 if (cnt.ItemsData == null)
                     continue;
-                foreach (IndexPacIDListBoxField indPac in  ((List<IndexPacIDListBoxField>)cnt.ItemsData))
+                foreach (IndexPacIDListBoxField indPac in cnt.ItemsData)
                 {
                     if(indPac.MyNew != null)
                         ((System.Windows.Controls.Control)indPac.MyNew).Background = System.Windows.Media.Brushes.Transparent;

@@ -94,7 +94,8 @@ namespace ServiceApp.wizard
             textBoxSkip.KeyUp += textBoxSkip_KeyUp;
 
             // The worker is a static shared by every wizard instance through Instance. Each
-            // constructor adds its own three handlers to that same worker.
+            // constructor adds its own three handlers to that same worker, and Window_Closed
+            // removes them.
             backgroundWorker1 = Instance;
             backgroundWorker1.WorkerReportsProgress = true;
             backgroundWorker1.WorkerSupportsCancellation = true;
@@ -268,6 +269,9 @@ namespace ServiceApp.wizard
 
         void Window_Closed(object sender, EventArgs e)
         {
+            backgroundWorker1.RunWorkerCompleted -= BackgroundWorker1RunWorkerCompleted;
+            backgroundWorker1.ProgressChanged -= BackgroundWorker1ProgressChanged;
+            backgroundWorker1.DoWork -= BackgroundWorker1DoWork;
             if (onCloseHandle != null)
                 onCloseHandle();
         }
