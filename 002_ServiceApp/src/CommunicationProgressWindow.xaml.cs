@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using ControlsDataExchange;
+using static ServiceApp.ControlsDataExchange;
 using TypesLib;
 using System.Collections.Generic;
 using System.Windows;
@@ -8,8 +8,8 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using ServiceApp.fiscalDeviceIO;
 using System.Collections.Concurrent;
-using PacketService;
-using ServiceApp.BackToCompatiblePacket;
+using static ServiceApp.PacketService;
+using Direction = TypesLib.CommunicationDir;
 
 namespace ServiceApp
 {

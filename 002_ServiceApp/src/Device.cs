@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ServiceApp.DataModel;
 using ServiceApp.Properties;
 using System.Windows.Forms;
 using TypesLib;

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
+using Direction = TypesLib.CommunicationDir;
 
 namespace ServiceApp
 {

@@ -9,7 +9,7 @@ namespace ServiceApp
     /// Accepts TCP clients on the given port on all interfaces. The most recently accepted client
     /// serves as the communication medium, and statusLabel shows Listening or Connected.
     /// </summary>
-    class EthServer : TXe.CommunicationMedium.ICommunicationMedium
+    class EthServer : ICommunicationMedium
     {
         int port;
         IPAddress localAddr;

@@ -75,7 +75,7 @@ namespace ServiceApp
 
       // Returns null for a missing or null-typed field, so a caller cannot tell "absent" apart
       // from "present but null".
-      if (field.Type != DataCollection.DataField.DataType.Null)
+      if (field.Type != DataCollection.DataFieldType.DataFieldNull)
         return field.Value;
       else
         return null;      
@@ -85,7 +85,7 @@ namespace ServiceApp
     {
       DataCollection.DataField field = fieldData.Get(index);
 
-      if (field.Type != DataCollection.DataField.DataType.Null)
+      if (field.Type != DataCollection.DataFieldType.DataFieldNull)
         return field.Name;
       else
         return null;      

@@ -8,7 +8,6 @@ using System.Collections.Concurrent;
 using TypesLib;
 using System.Globalization;
 using System.Windows.Forms;
-using Comunication;
 
 namespace ServiceApp
 {

@@ -4,14 +4,15 @@ using System.Collections.Generic;
 using System.Linq;
 using TypesLib;
 using System.Threading;
+using Direction = TypesLib.CommunicationDir;
 
 namespace ServiceApp
 {
   // Predstavlja jedan event pre slanja na repli
-  struct eventData
+  public struct eventData
   {
     public CommunicationEvenType eventType;
-    public object data;
+    public DataCollection data;
     public string param;
   };
   
