@@ -85,7 +85,7 @@ namespace ServiceApp
         public String GetSettings()
         {
             // Every pair ends with ';', e.g.
-            // "TYPE=SERIAL_PORT;BAUD_RATE=9600;FLOW=YES;PORT=COM1;". Pair order follows dictionary
+            // "TYPE=SERIAL_PORT;BAUD_RATE=9600;FLOW=Checked;PORT=COM1;". Pair order follows dictionary
             // enumeration, and nothing is escaped.
             StringBuilder buffer = new StringBuilder();
             foreach (String key in settings.Keys)
@@ -108,7 +108,7 @@ namespace ServiceApp
             // and are written by GetSettings.
             settings[TYPE] = TYPE_SERIAL_PORT;
             settings[BAUD_RATE] = "9600";
-            settings[FLOW] = "YES";
+            settings[FLOW] = "Checked";
             settings[PORT] = port;
         }
 

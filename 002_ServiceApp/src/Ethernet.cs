@@ -77,8 +77,7 @@ namespace ServiceApp
 
       public int BytesToRead 
       {  
-        // Reports the configured receive buffer size, not the number of bytes actually waiting.
-        get { return tcpClient.ReceiveBufferSize; }
+        get { return tcpClient.Available; }
       }
 
       public bool IsOpen 

@@ -1113,7 +1113,7 @@ namespace ServiceApp
             int length = int.Parse(packetField.Length);
             // For this one device name a zero-length field takes the length of its value. The
             // string branch below does the same for every string value.
-            if(length == 0 && GlobalSettings.selectedDeviceName == "TXe / Interfejs Taxi" && value != null && value!="201")
+            if(length == 0 && GlobalSettings.selectedDeviceName == "TXe / Interfejs Taxi" && value != null && value.ToString()!="201")
             {
                 length = value.ToString().Length;
             }
@@ -1361,7 +1361,7 @@ namespace ServiceApp
                 case "int":
                     {
                         int val = 0;
-                        if (value == null || value == "") {
+                        if (value == null || value.ToString() == "") {
                             if (packetField.Value.Length > 0)
                             {
                                 if (!int.TryParse(packetField.Value, out val))
