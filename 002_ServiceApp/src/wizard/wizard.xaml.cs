@@ -720,7 +720,7 @@ namespace ServiceApp.wizard
                 case "Price":
                     return "FLOAT";
 
-                case "Precision (1-3)":
+                case "Precision":
                     return "INT";
                 case "HALO":
                     return "INT";
