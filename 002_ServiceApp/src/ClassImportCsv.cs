@@ -139,7 +139,7 @@ namespace ServiceApp
                             }
                             else
                             {
-                                dataCollection.Add(rowFiledToDbNameMap[i], null);
+                                dataCollection.Add(rowFiledToDbNameMap[i], (string)null);
                             }
                         }
                     }
@@ -238,7 +238,7 @@ namespace ServiceApp
                         }
                         else
                         {
-                            dataCollection.Add(column.Key, null);
+                            dataCollection.Add(column.Key, (string)null);
                         }
                     }
                 }
