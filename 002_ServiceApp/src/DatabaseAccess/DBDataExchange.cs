@@ -41,6 +41,8 @@ namespace ServiceApp.DatabaseAccess
 
         public void RollbackTransaction()
         {
+            curr_transaction.Rollback();
+            curr_transaction = null;
         }
 
         public void CommitTransaction()
@@ -273,6 +275,7 @@ namespace ServiceApp.DatabaseAccess
             if (!rd.HasRows)
                 return null;
 
+            rd.Read();
             String schemaString = (String)rd["sql"];
             schemaString = schemaString.Substring(schemaString.IndexOf('('));
             schemaString = schemaString.Substring(1, schemaString.Length - 2);
@@ -420,7 +423,7 @@ namespace ServiceApp.DatabaseAccess
                     endStr = orderByFieldName.Substring(lastSortMethodIdx, orderByFieldName.Length - lastSortMethodIdx);
                     orderByFieldName = orderByFieldName.Substring(0, lastSortMethodIdx);
                 }
-                handle.Command += " order by " + ((orderByFieldName[0] == '"' || orderByFieldName.Substring(0, 4).ToUpper() == "CAST") ? orderByFieldName : "\"" + orderByFieldName + "\"") + " COLLATE NOCASE " + endStr;
+                handle.Command += " order by " + ((orderByFieldName[0] == '"' || orderByFieldName.ToUpper().StartsWith("CAST")) ? orderByFieldName : "\"" + orderByFieldName + "\"") + " COLLATE NOCASE " + endStr;
             }
 
             handle.DbCommand.CommandText = handle.Command;
@@ -561,7 +564,7 @@ namespace ServiceApp.DatabaseAccess
             handle.DbCommand = new SQLiteCommand(DbConnection);
 
             handle.tableSchema = GetTableSchema(tableName, associatedPacket);
-            string KeyColumn = "";
+            string KeyColumn = findKeyColumnID(associatedPacket);
 
             if (data.ContainsKey(KeyColumn))
             {
@@ -611,6 +614,8 @@ namespace ServiceApp.DatabaseAccess
                                 colAndValues += " AND ";
                         }
                     }
+                    if (colAndValues.EndsWith(" AND "))
+                        colAndValues = colAndValues.Substring(0, colAndValues.Length - " AND ".Length);
                 }
 
                 handle.DbCommand.Cancel();
