@@ -110,6 +110,7 @@ namespace ServiceApp
 
                     //==== tmp table clean up
                     cleaningSql = " DROP TABLE 'Temp_I#01';";
+                    cleaningSql += " DROP TABLE '_OLD_Table_I#01';";
 
 
                     break;
@@ -127,6 +128,7 @@ namespace ServiceApp
                 {
                     // update flag to 1
                     dbDataExchange.SetDBAsUpdated();
+                    dbDataExchange.RunCustomQuery(cleaningSql);
                 }
 
             }
