@@ -14,7 +14,6 @@ using ServiceApp.DatabaseAccess;
 using System.IO;
 using System.Threading;
 using System.Windows.Threading;
-using ServiceApp.DatabaseAccess.SQL;
 using EditForms.Forms;
 
 namespace ServiceApp
@@ -232,18 +231,18 @@ namespace ServiceApp
         /// loop with the packet id. The single master control is initialised after all others, with
         /// the default packet's table name, or "" when no default packet is given.
         /// </summary>
-        public ControlsDataExchange(List<ControlInformation> controlsList, DBDataExchange dataBaseExchange, string PacketId, Dictionary<string, Packet> listOfPacketsForDBReference, bool newFormModel, Dispatcher mainFormToSynchronize, ICommunicationMedium commMedium, List<ErrorCode> deviceErrorCodes, UC_BaseEditForm baseForm, MainWindow mWindow)
+        public ControlsDataExchange(List<ControlInformation> controlsList, DBDataExchange dataBaseExchange, string PacketId, Dictionary<string, Packet> listOfPacketsForDBReference, bool use_db, Dispatcher dispatcher, ICommunicationMedium commMedium, List<ErrorCode> errors, MainWindow owner, UC_BaseEditForm ucEditForm = null)
         {
             m_controlsList = controlsList;
             m_dataBaseExchange    = dataBaseExchange;
             m_listOfPacketsForDBReference = listOfPacketsForDBReference;
-            m_newFormModel = newFormModel;
+            m_newFormModel = use_db;
             m_defaultPacketId = PacketId;
-            m_mainFormToSynchronize = mainFormToSynchronize;
+            m_mainFormToSynchronize = dispatcher;
             m_commMedium = commMedium;
-            m_DeviceErrorCodes = deviceErrorCodes;
-            m_baseForm = baseForm;
-            mainWindow = mWindow;
+            m_DeviceErrorCodes = errors;
+            m_baseForm = ucEditForm;
+            mainWindow = owner;
 
             // An empty PacketId leaves the default packet null. Any other id must be a key of
             // listOfPacketsForDBReference, or the indexer throws.
@@ -413,7 +412,7 @@ namespace ServiceApp
             {
                 if (!hackRetVal[masterData.DataCollectionName].Data.ContainsKey("rowid"))
                 {
-                    hackRetVal[masterData.DataCollectionName].Data.Add("rowid", (int)masterData.Get("rowid").Value);
+                    hackRetVal[masterData.DataCollectionName].Data.Add("rowid", Convert.ToInt32(masterData.Get("rowid").Value));
                 }
             }
 
@@ -1203,12 +1202,10 @@ namespace ServiceApp
 
                     }
 
-                    // The file reader always returns false, so a file source ends after its first
-                    // call.
-                    if (!ReadDataFromFile(m_defaultPacketDefForExchange, context, context.step == TransmisionDataStep.FIRST_DATA))
+                    // The step stays FIRST_DATA for the first record, and the reader sets
+                    // NEXT_TYPE_OF_PACKET when it goes on to the next packet's file.
+                    if (!ReadDataFromFile(m_listOfPacketsForDBReference[(string)context.DataEnumerator.Current], context, context.step == TransmisionDataStep.FIRST_DATA))
                         context.step = TransmisionDataStep.END_OF_DATA;
-                    else
-                        context.step = TransmisionDataStep.DATA;
                     
 
                     break;
@@ -1237,10 +1234,24 @@ namespace ServiceApp
 
                 pd = m_defaultPacketDefForExchange;
 
-            context.m_FileForFsImpExp = new StreamReader(((Dictionary<string, string>)context.to.Data)[context.value.DataCollectionName]);
-            ((StreamReader)context.m_FileForFsImpExp).BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
+            // from.Data maps each packet id to its file. An FTP_MODEL name is a pattern such as
+            // "DUA17*.txt", and the first file it matches is read. Each call opens the file of
+            // the next packet; false means no packet is left.
+            Dictionary<string, string> files = (Dictionary<string, string>)context.from.Data;
+            if (context.DataEnumerator == null)
+                context.DataEnumerator = files.Keys.GetEnumerator();
 
-            return true;
+            while (context.DataEnumerator.MoveNext())
+            {
+                string path = files[(string)context.DataEnumerator.Current];
+                string[] found = Directory.GetFiles(Path.GetDirectoryName(path), Path.GetFileName(path));
+                if (found.Length > 0)
+                {
+                    context.m_FileForFsImpExp = new StreamReader(found[0], Encoding.Default);
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>
@@ -1269,7 +1280,7 @@ namespace ServiceApp
             // only one type of FIS_IMPORT....
             
             Packet associatedPacket;
-                associatedPacket = m_defaultPacketDefForExchange;
+                associatedPacket = m_listOfPacketsForDBReference[context.value.DataCollectionName];
  
 
             // INI_TAXI_MODEL writes the optional section header and then name=value lines, for the
@@ -1309,13 +1320,40 @@ namespace ServiceApp
             return (true);
         }
 
+        /// <summary>
+        /// Turns the currency fields of an INI_TAXI_MODEL record back from hundredths, the reverse
+        /// of PacketFieldtoFSImpExpValue. For example "1234" gives "12.34".
+        /// </summary>
         private bool ParseFSImpExpValue(Packet associatedPacket, CommunicationContext context)
         {
+            decimal hundredths;
+            foreach (PacketField packetField in associatedPacket.PacketFields)
+            {
+                if (packetField.Type == "curr" && context.value.ContainsKey(packetField.Name)
+                    && Decimal.TryParse(context.value.Get(packetField.Name).Value.ToString(), out hundredths))
+                {
+                    context.value.Update(packetField.Name, (hundredths / 100).ToString());
+                }
+            }
             return (true);
         }
+        /// <summary>
+        /// Reads the next record, as WriteDataToFile wrote it, into context.value. At the end of a
+        /// file it goes on to the next packet's file. False means no record is left.
+        /// </summary>
         private bool ReadDataFromFile(Packet associatedPacket, CommunicationContext context, bool FirstRun)
         {
             StreamReader file = ((StreamReader)context.m_FileForFsImpExp);
+            DataCollection record = new DataCollection(associatedPacket.PacketID);
+
+            // An INI_TAXI_MODEL record is the section line, when the packet has one, then one
+            // line for each field with an InpExpName.
+            int iniLines = 0, iniLinesRead = 0;
+            foreach (PacketField packetField in associatedPacket.PacketFields)
+            {
+                if (packetField.InpExpName != null) iniLines++;
+            }
+            bool inRecord = associatedPacket.InpExp_dataSectionName == null || associatedPacket.InpExp_dataSectionName.Length == 0;
 
             while (!file.EndOfStream)
             {
@@ -1324,14 +1362,44 @@ namespace ServiceApp
 
                 if (associatedPacket.InpExp_Model == "INI_TAXI_MODEL")
                 {
-                    ;
+                    if (line == associatedPacket.InpExp_dataSectionName)
+                    {
+                        inRecord = true;
+                    }
+                    else if (inRecord && line.IndexOf('=') > 0)
+                    {
+                        string name = line.Substring(0, line.IndexOf('='));
+                        foreach (PacketField packetField in associatedPacket.PacketFields)
+                        {
+                            if (packetField.InpExpName == name) record.Add(packetField.Name, line.Substring(name.Length + 1));
+                        }
+                        if (++iniLinesRead == iniLines)
+                        {
+                            context.value = record;
+                            return ParseFSImpExpValue(associatedPacket, context);
+                        }
+                    }
                 }
-                else
+                else if (line.Length > 0)
                 {
-                    ;
+                    // FTP_MODEL: the collection name, then the values of every field but "Action".
+                    string[] values = line.Split(';');
+                    int column = 1;
+                    foreach (PacketField packetField in associatedPacket.PacketFields)
+                    {
+                        if (packetField.Name != "Action" && column < values.Length) record.Add(packetField.Name, values[column++]);
+                    }
+                    context.value = record;
+                    return (true);
                 }
             }
-            return (false);
+
+            file.Close();
+            context.value = null;
+            if (!OpenInpExpFileForRead(context))
+                return (false);
+            context.step = TransmisionDataStep.NEXT_TYPE_OF_PACKET;
+            return ReadDataFromFile(m_listOfPacketsForDBReference[(string)context.DataEnumerator.Current], context, false);
         }
 
         /// <summary>
@@ -1701,8 +1769,10 @@ namespace ServiceApp
                             WriteDataToFile(context);
                             break;
                         case TransmisionDataStep.NEXT_TYPE_OF_PACKET:
-                            ((StreamWriter)context.m_FileForFsImpExp).Close();
+                            if (context.m_FileForFsImpExp != null)
+                                ((StreamWriter)context.m_FileForFsImpExp).Close();
                             OpenInpExpFileForWrite(context);
+                            WriteDataToFile(context);
                             break;
                         case TransmisionDataStep.END_OF_DATA:
                             

@@ -1988,7 +1988,7 @@ namespace ServiceApp
                         // Import passes the per-packet file map, and a device read passes the
                         // packet ID list. Both then run as one exchange for all packets.
                         if(taskType == BatchTaksType.IMPORT_FROM_FILE)
-                        dataExchange.DoDataExchange(this, new DataExchangeIO(DataStorageTypeDef.TEMPORARY_IN_CONTROLS_STORAGE, fsDestOrSrcForTasks, ""),
+                        dataExchange.DoDataExchange(this, new DataExchangeIO(DataStorageTypeDef.FS_STORAGE, fsDestOrSrcForTasks, ""),
                                     new DataExchangeIO(DataStorageTypeDef.CONTROLS_STORAGE, null, ""),
                                     DataExchangeType.DATA_BASE,
                                     TransmisionDataOperationType.NO_OPERATION);
