@@ -28,7 +28,7 @@ namespace CustomMessageBox
             Title = caption;
             SizeToContent = SizeToContent.WidthAndHeight;
             ResizeMode = ResizeMode.NoResize;
-            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
             StackPanel panel = new StackPanel();
             panel.Margin = new Thickness(10);
