@@ -175,8 +175,8 @@ namespace ComponentsLib.DesignUserControls
         }
 
         /// <summary>
-        /// Hands out one prepared collection per call, and null marks the end. dataColls must
-        /// already be built by prepareDCs before a non-first read.
+        /// Hands out one prepared collection per call, and null marks the end. The first read
+        /// builds them from the payment forms and starts at the first.
         /// </summary>
         public override TypesLib.DataCollection GetValues(DataExchangeType exchangeType, bool firstRead)
         {
@@ -187,7 +187,8 @@ namespace ComponentsLib.DesignUserControls
 
             if (firstRead)
             {
-                return null;
+                this.prepareDCs();
+                this.rowIndex = 0;
             }
             if (this.rowIndex == dataColls.Count)
                 return null;//reading finished
@@ -209,6 +210,7 @@ namespace ComponentsLib.DesignUserControls
                 DataCollection dc = new DataCollection();
                 dc.Add("Task", pf.Task);
                 dc.Add("Index", pf.Index);
+                dc.Add("Kind", pf.Kind);
                 dc.Add("Name", pf.Name);
                 dc.Add("Flags", pf.Flags);
                 dc.Add("ExchangeRate",pf.ExchangeRate);

@@ -27,6 +27,11 @@ namespace ComponentsLib.DesignUserControls
             set { index = value; }
         }
 
+        public int Kind
+        {
+            get { return kind; }
+        }
+
         public String Name
         {
             get { return name; }
