@@ -17,8 +17,8 @@ namespace ComponentsLib.DesignUserControls
         }
 
         /// <summary>
-        /// The first two first-read calls return null before any row is sent. The counter resets
-        /// once the rows run out.
+        /// The first two first-read calls return null before any row is sent. The counter and the
+        /// row cursor reset once the rows run out, so the next export starts again at row 0.
         /// </summary>
         public override DataCollection GetValues(DataExchangeType exchangeType, bool firstRead)
         {
@@ -32,6 +32,7 @@ namespace ComponentsLib.DesignUserControls
             if (rowIndex == dataGridView1.Rows.Count - 1)
             {
                 getValuesCount = 0;
+                rowIndex = 0;
                 return null;
             }
             
