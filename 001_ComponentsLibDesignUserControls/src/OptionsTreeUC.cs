@@ -282,9 +282,9 @@ namespace ComponentsLib.DesignUserControls
                 
                 if ((this.deviceName.StartsWith("Soleo")) && !this.deviceName.Equals("Soleo LAN E"))
                 {                    
-                    treeNodesTrue.Add(triStateTreeView.Nodes[12]);
+                    treeNodesTrue.Add(triStateTreeView.Nodes[13]);
 
-                    optionsBinList.Add(GetIntBinaryString((int)values.Get("Options_13").Value));
+                    optionsBinList.Add(GetIntBinaryString((int)values.Get("Options_14").Value));
                 }
 
 
@@ -462,7 +462,8 @@ namespace ComponentsLib.DesignUserControls
                 ret.Add("Options_6", options6);
                 ret.Add("Options_7", options7);
 
-                // A#15 sends Options_1 to 11, A#17 and A#40 send 1 to 13, and A#49 sends 1 to 16.
+                // A#15 sends Options_1 to 11, A#17 and A#40 send 1 to 13 (1 to 14 for Soleo devices
+                // other than Soleo LAN E), and A#49 sends 1 to 16.
                 if (TypesLib.GlobalSettings.packetId.Equals("A#15"))
                 {
                     ret.Add("Options_8", options8);
@@ -480,7 +481,7 @@ namespace ComponentsLib.DesignUserControls
                     ret.Add("Options_12", options12);
                     ret.Add("Options_13", options13);
                     if ((deviceName.StartsWith("Soleo")) && !deviceName.Equals("Soleo LAN E")) 
-                    ret.Add("Options_13", options13);
+                    ret.Add("Options_14", options14);
                 }
                 else if (TypesLib.GlobalSettings.packetId.Equals("A#49"))
                 {
@@ -535,7 +536,7 @@ namespace ComponentsLib.DesignUserControls
                 options13 = this.getOptionsInt(13);
 
                 if ((deviceName.StartsWith("Soleo")) && !deviceName.Equals("Soleo LAN E")) 
-                    options13 = this.getOptionsInt(13);
+                    options14 = this.getOptionsInt(14);
             }
             else if (TypesLib.GlobalSettings.packetId.Equals("A#49"))
             {
