@@ -591,11 +591,12 @@ namespace ComponentsLib.DesignUserControls
                     return plu1.Index.CompareTo(plu2.Index);
                 });
                 int indexLastPLU = pluList[pluList.Count - 1].Index;
-                // Leaves pluList ordered by EAN string. int.Parse requires the last EAN to be
-                // numeric.
+                // Sorting by length, then ordinally, gives numeric order for digit-only EANs
+                // without leading zeros ("9" before "10"), and leaves pluList in that order.
+                // int.Parse requires the last EAN to be numeric.
                 pluList.Sort(delegate(PLU plu1, PLU plu2)
                 {
-                    return plu1.Ean.CompareTo(plu2.Ean);
+                    return plu1.Ean.Length != plu2.Ean.Length ? plu1.Ean.Length.CompareTo(plu2.Ean.Length) : string.CompareOrdinal(plu1.Ean, plu2.Ean);
                 });
                 int eanLastPlu = int.Parse(pluList[pluList.Count - 1].Ean);
 
