@@ -107,8 +107,8 @@ namespace ComponentsLib.DesignUserControls
                                 Properties.Resources.HaloTooLongString2);
                             return null;
                         }
-                        decimal.TryParse(dataGridViewRow.Cells["valueColumn"].Value.ToString().Replace(".",","),
-                            out haloValue);
+                        decimal.TryParse(dataGridViewRow.Cells["valueColumn"].Value.ToString().Replace(",","."),
+                            System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out haloValue);
                         // Negative entries are stored as positive values.
                         haloValue = Math.Abs(haloValue);
 
