@@ -4,6 +4,10 @@ using System.Threading;
 using TypesLib;
 using Xunit;
 
+// The program's code keeps its state in statics (GlobalSettings, the settings class), which the
+// tests of every part set and read: they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class DataCollectionTests
