@@ -275,16 +275,7 @@ namespace Tests
                 Int32.TryParse(device.NumberOfHaloTableItems, out GlobalSettings.selectedDeviceNumberOfHaloItems);
                 GlobalSettings.packetId = id;
 
-                Control instance;
-                try
-                {
-                    instance = (Control)Activator.CreateInstance(FormType(form));
-                }
-                catch (TargetInvocationException e) when (e.InnerException is MissingManifestResourceException)
-                {
-                    // Its layout (.resx) is not in this build yet.
-                    continue;
-                }
+                Control instance = (Control)Activator.CreateInstance(FormType(form));
                 GlobalSettings.selectedDeviceNumberOfRoles = device.NumberOfRoles;
                 using (instance)
                 {
