@@ -29,6 +29,8 @@ namespace Tests
             GlobalSettings.selectedDeviceHeaderLineCount = 6;
             GlobalSettings.selectedDeviceNumberOfDiscounts_Markups = "3";
             GlobalSettings.selectedDeviceNumberOfHaloItems = 15;
+            GlobalSettings.selectedDeviceNumberOfRoles = "0";
+            GlobalSettings.selectedDeviceRoleRightsFile = "rights.xml";
         }
 
         static Form Host(Control control)
@@ -81,6 +83,20 @@ namespace Tests
         [InlineData("HaloTableUC")]
         [InlineData("Header_B00_UC")]
         [InlineData("Header_B_UC")]
+        [InlineData("LabelUC")]
+        [InlineData("NonfiscalPrintoutsUC")]
+        [InlineData("OptionsTreeUC")]
+        [InlineData("PLU_EX3_UC")]
+        [InlineData("PLU_EX_UC")]
+        [InlineData("PLU_Grid_UC")]
+        [InlineData("PaymentFormUC2")]
+        [InlineData("TaxRatesUC")]
+        [InlineData("TextBoxUC")]
+        [InlineData("TimeUC")]
+        [InlineData("UC_Days_Checkbox")]
+        [InlineData("UC_PluFlags")]
+        [InlineData("UniqueNumberUC")]
+        [InlineData("UserRoleRights_UC")]
         public void ControlConstructsByNameAndShowsItsFieldsLaidOut(string name)
         {
             Type type = typeof(SuperUserCtrl).Assembly.GetType("ComponentsLib.DesignUserControls." + name);

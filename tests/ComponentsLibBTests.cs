@@ -73,41 +73,6 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("LabelUC")]
-        [InlineData("NonfiscalPrintoutsUC")]
-        [InlineData("OptionsTreeUC")]
-        [InlineData("PLU_EX3_UC")]
-        [InlineData("PLU_EX_UC")]
-        [InlineData("PLU_Grid_UC")]
-        [InlineData("PaymentFormUC2")]
-        [InlineData("TaxRatesUC")]
-        [InlineData("TextBoxUC")]
-        [InlineData("TimeUC")]
-        [InlineData("UC_Days_Checkbox")]
-        [InlineData("UC_PluFlags")]
-        [InlineData("UniqueNumberUC")]
-        [InlineData("UserRoleRights_UC")]
-        public void ControlShowsItsFieldsLaidOut(string name)
-        {
-            using (Form form = new Form())
-            {
-                SuperUserCtrl c = Create(name);
-                form.ClientSize = new Size(c.Right + 10, c.Bottom + 10);
-                form.Controls.Add(c);
-                form.Show();
-                List<Control> fields = c.Controls.Cast<Control>().Where(f => f.Visible).ToList();
-                Assert.NotEmpty(fields);
-                foreach (Control f in fields)
-                {
-                    Assert.True(c.ClientRectangle.Contains(f.Bounds), f.Name + " " + f.Bounds + " lies outside " + c.ClientRectangle);
-                    foreach (Control other in fields)
-                        Assert.False(other != f && other.Bounds.IntersectsWith(f.Bounds), f.Name + " overlaps " + other.Name);
-                }
-                form.Close();
-            }
-        }
-
-        [Theory]
         [InlineData("A#15", "", 11)]
         [InlineData("A#17", "Soleo E", 14)]
         [InlineData("A#49", "", 16)]
