@@ -16,7 +16,6 @@ namespace Tests
     /// ComponentsLib controls (first half of the device forms), driven as ControlsDataExchange
     /// drives them: SetValues with a device record, then GetValues. Under Mono they need Xvfb.
     /// </summary>
-    [Collection("WinForms")]
     public class ComponentsLibATests
     {
         public ComponentsLibATests()

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -14,11 +13,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The device form controls LabelUC to UserRoleRights_UC: each shows its fields, and each that
-    /// exchanges data gives back through GetValues what SetValues put in, as ControlsDataExchange
-    /// drives them.
+    /// The device form controls LabelUC to UserRoleRights_UC: each that exchanges data gives back
+    /// through GetValues what SetValues put in, as ControlsDataExchange drives them.
     /// </summary>
-    [Collection("WinForms")]
     public class ComponentsLibBTests
     {
         public ComponentsLibBTests()

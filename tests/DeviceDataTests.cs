@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
@@ -24,7 +23,6 @@ namespace Tests
     /// The device data shipped beside the program (packets, devices, menus, error codes), read through the
     /// program's own readers, and the menu's forms exchanging the fields of their packets.
     /// </summary>
-    [Collection("WinForms")]
     public class DeviceDataTests
     {
         static readonly string Output = AppDomain.CurrentDomain.BaseDirectory;

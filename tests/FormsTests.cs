@@ -14,7 +14,6 @@ namespace Tests
     /// <summary>
     /// The forms MainWindow creates, driven as MainWindow and ControlsDataExchange drive them.
     /// </summary>
-    [Collection("WinForms")]
     public class FormsTests
     {
         private static T Find<T>(Control parent, string name) where T : Control
