@@ -38,7 +38,7 @@ namespace ServiceApp
         /// </summary>
         public string SelectedItem
         {
-            get { return SelectedItemData == null ? null : SelectedItemData.Title; }
+            get { return SelectedItemData.Title; }
             set { comboBox.SelectedItem = Find(value); }
         }
 
@@ -47,9 +47,12 @@ namespace ServiceApp
             get { return comboBox.SelectedIndex; }
         }
 
+        /// <summary>
+        /// The selected entry, or an entry with no title ("") and no data when nothing is selected.
+        /// </summary>
         public UserControlComboBoxItem SelectedItemData
         {
-            get { return (UserControlComboBoxItem)comboBox.SelectedItem; }
+            get { return (UserControlComboBoxItem)comboBox.SelectedItem ?? new UserControlComboBoxItem("", "", null); }
         }
 
         /// <summary>
