@@ -235,12 +235,14 @@ namespace ServiceApp
             LoadAvailablePackets();
             LoadAvailableDevices();
             LoadAvaliableComMedia();
+            // The error codes are read before LoadApplicationSettings and LoadStartupHelp build the
+            // start page's ControlsDataExchange, which is handed them.
+            ErrorCodesXMLReader errorReader = new ErrorCodesXMLReader(GlobalSettings.language);
+            this.errors = errorReader.getErrorCodes();
             LoadApplicationSettings();
             LoadStartupHelp();
             LoadTooltip();
 
-            ErrorCodesXMLReader errorReader = new ErrorCodesXMLReader(GlobalSettings.language);
-            this.errors = errorReader.getErrorCodes();
             keyboardUC = new KeyBoardUC();
 
         }
