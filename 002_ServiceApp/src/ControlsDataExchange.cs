@@ -1268,6 +1268,8 @@ namespace ServiceApp
                     if (Double.TryParse(value.ToString(), out value2))
                         return (Math.Truncate((double)(value2 * 100))).ToString();
                     else return "0";
+                case "tax":
+                    return ((tax)value).Value.ToString();
                 default:
                     return (value.ToString());
             }
@@ -1510,8 +1512,9 @@ namespace ServiceApp
                             }
                         }
                     
-                        // A start packet opens each packet type. The progress window is created on
-                        // the first packet only, and later packet types are added to it.
+                        // A start packet opens each packet type. The progress window is created with
+                        // the first packet sent (an earlier packet of a batch may have had no rows),
+                        // and later packet types are added to it.
                         if (context.step == TransmisionDataStep.FIRST_DATA || context.step == TransmisionDataStep.NEXT_TYPE_OF_PACKET)
                         {
                             DataCollection values = new DataCollection();
@@ -1561,7 +1564,7 @@ namespace ServiceApp
                             }
                         
 
-                            if (context.step == TransmisionDataStep.FIRST_DATA)
+                            if (context.m_FormDataExchangeWithDevice == null)
                             {
                                 context.m_FormDataExchangeWithDevice = new CommunicationProgressWindow(CommunicationProgressWindow.CommunicationDir.OUT, DataExchangeProcedure, context, m_listOfPacketsForDBReference, m_commMedium, m_DeviceErrorCodes, mainWindow);
                             }
