@@ -71,6 +71,7 @@ namespace Tests
             dc.Add("row", DataCollection.DataFieldType.DataFieldIntDbRowId, 7L, false);
             dc.Add("nul", DataCollection.DataFieldType.DataFieldInt, DBNull.Value, false);
             dc.Add("flag", 2L, true);
+            dc.Add("empty", (string)null);
 
             Assert.Equal("'O''Neil'", dc.ToDbString("s"));
             Assert.Equal("''''", dc.ToDbString("c"));
@@ -83,6 +84,7 @@ namespace Tests
             Assert.Equal("'2024-02-03 04:05:06'", dc.ToDbString("d"));
             Assert.Equal("'7'", dc.ToDbString("row"));
             Assert.Equal("NULL", dc.ToDbString("nul"));
+            Assert.Equal("NULL", dc.ToDbString("empty"));
             Assert.Throws<Exception>(() => dc.ToDbString("flag"));
             Assert.Equal("\"s\"='O''Neil' AND \"nul\"is null", Where(dc, "s", "nul"));
         }

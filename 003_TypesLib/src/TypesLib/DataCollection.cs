@@ -688,7 +688,7 @@ namespace TypesLib
 
             // IsDbNull is checked before Value, so a DBNull placeholder value is never formatted.
             if (Get(i).IsDbNull) return "NULL";
-            if (Get(i).Value == null) return null;
+            if (Get(i).Value == null) return "NULL";
 
             switch (Get(i).Type)
             {
