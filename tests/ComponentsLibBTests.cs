@@ -228,15 +228,22 @@ namespace Tests
         }
 
         [Fact]
-        public void PaymentFormsGiveBackTheirRecords()
+        public void PaymentFormsGiveBackTheirRecordsWithWhatIsTypedIntoTheGrids()
         {
             SuperUserCtrl c = Create("PaymentFormUC2");
-            DataCollection[] device = {
-                Record("Task", 1, "Index", 0, "Kind", 8, "Name", "Gotówka", "Flags", 5, "ExchangeRate", "0"),
-                Record("Task", 1, "Index", 1, "Kind", 1, "Name", "Karta", "Flags", 16, "ExchangeRate", "0") };
-            c.SetValues(device[0], DataExchangeType.MULTIPLE, true);
-            c.SetValues(device[1], DataExchangeType.MULTIPLE, false);
+            // The first eight records fill the main grid, the ninth (Index 8) the extra grid.
+            DataCollection[] device = Enumerable.Range(0, 9).Select(i =>
+                Record("Task", 1, "Index", i, "Kind", i % 8 + 1, "Name", "Forma " + i, "Flags", 5, "ExchangeRate", "0")).ToArray();
+            for (int i = 0; i < device.Length; i++)
+                c.SetValues(device[i], DataExchangeType.MULTIPLE, i == 0);
             Assert.Equal(device.Select(Dump), ReadAll(c, DataExchangeType.MULTIPLE));
+
+            ((DataGridView)c.Controls.Find("dataGridView1", true)[0]).Rows[1].Cells["nameColumn"].Value = "Visa Gold";
+            ((DataGridView)c.Controls.Find("dataGridView2", true)[0]).Rows[0].Cells["additionalKindColumn"].Value = "Bon";
+            List<string> edited = device.Select(Dump).ToList();
+            edited[1] = edited[1].Replace("Forma 1", "Visa Gold");
+            edited[8] = edited[8].Replace("Kind=1", "Kind=3");
+            Assert.Equal(edited, ReadAll(c, DataExchangeType.MULTIPLE));
             Assert.Null(c.GetValues(DataExchangeType.SoftwareProfile, true));
         }
 

@@ -153,6 +153,20 @@ namespace ComponentsLib.DesignUserControls
             else
                 return retString;
         }
+        /// <summary>
+        /// The kind a grid's kind text stands for: a name getKind gives, or an entry of the extra
+        /// grid's list, whose position is the kind ("(brak)" is 0). Any other text keeps kind.
+        /// </summary>
+        private int getKindNumber(object kindText, int kind)
+        {
+            for (int k = 1; k <= 8; k++)
+            {
+                if (getKind(k).Equals(kindText))
+                    return k;
+            }
+            int item = additionalKindColumn.Items.IndexOf(kindText);
+            return item >= 0 ? item : kind;
+        }
         #region Data Exchange
         public override bool SetValues(DataCollection values, DataExchangeType dataExchangeType, bool firstWrite)
         {
@@ -205,13 +219,18 @@ namespace ComponentsLib.DesignUserControls
             dataGridView1.EndEdit();
             dataGridView2.EndEdit();
             this.dataColls = new List<DataCollection>();
-            foreach (var pf in paymentForms)
+            for (int i = 0; i < paymentForms.Count; i++)
             {
+                PaymentForm pf = paymentForms[i];
+                // Name and Kind come from the row addToDataGridAndList filled for the record, so
+                // what was typed into the grids is sent: the first eight records are the main
+                // grid's rows in order, the others the extra grid's row of their Index.
+                DataGridViewRow row = i < 8 ? dataGridView1.Rows[i] : dataGridView2.Rows[pf.Index - 8];
                 DataCollection dc = new DataCollection();
                 dc.Add("Task", pf.Task);
                 dc.Add("Index", pf.Index);
-                dc.Add("Kind", pf.Kind);
-                dc.Add("Name", pf.Name);
+                dc.Add("Kind", getKindNumber(row.Cells[i < 8 ? "kindColumn" : "additionalKindColumn"].Value, pf.Kind));
+                dc.Add("Name", Convert.ToString(row.Cells[i < 8 ? "nameColumn" : "descriptionColumn"].Value));
                 dc.Add("Flags", pf.Flags);
                 dc.Add("ExchangeRate",pf.ExchangeRate);
                 dataColls.Add(dc);
