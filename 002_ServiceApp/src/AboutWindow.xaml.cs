@@ -51,7 +51,7 @@ namespace ServiceApp
 
         private string startPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         private string downloadFolder = Path.GetTempPath();
-        private string updateURL = "https://www.vendor.example/sites/default/files/dla-programistow/kasy-fiskalne/";
+        private string updateURL = Properties.Settings.Default.UpdateURL;
         private string versionFile = "update_txe.txt";
 
         /// <summary>

@@ -258,7 +258,7 @@ namespace ServiceApp
                 String updatePath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\update.exe";
                 String correntAppFolder = Path.GetTempPath();
 
-                String newAdress = @"https://www.vendor.example/sites/default/files/dla-programistow/kasy-fiskalne/";
+                String newAdress = AppSettings.UpdateURL;
                 String nextServerUpdateFileName = @"update_txe.txt";
 
                 List<String> updateInfo = new List<String>();
