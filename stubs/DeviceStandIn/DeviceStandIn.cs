@@ -12,6 +12,18 @@
 //   frame (resent on NAK), then EOT, and waits for the PC's EOT.
 // - A read of a packet it keeps nothing of is answered RVI; after the PC's EOT the device sends an
 //   "E" frame carrying ErrorCode NoRecordsError in the same way.
+// With a second argument "taxi" (DeviceStandIn.exe 5001 taxi) it stands in for the taximeter
+// instead (TaximeterStandIn) and answers the taxi protocol as PacketService's TaxiProtocolThread
+// speaks it:
+// - The PC sends frames with no ENQ: STX, a three-character packet ID, CR, each field followed by
+//   CR, two upper-case hex digits of the XOR of every byte from STX to the last CR, ETX. The start
+//   frame "100" has no checksum.
+// - A frame other than "100" is a record: answered ACK (NAK when its checksum is wrong) and kept as
+//   it came, per packet ID. A taxi write has no start frame or EOT, so a record whose ID is not that
+//   of the frame before starts the records of its ID afresh.
+// - The PC reads with "100" frames: DataID, its first field, names the packet, and Start, its third,
+//   the record, counted from 0 (the program raises it in the frame for each next request). The
+//   device answers with that record as it was written, or with EOT when it keeps no such record.
 // The connection stays open between sessions; the records stay while the program runs.
 using System;
 using System.Collections.Generic;
@@ -24,13 +36,13 @@ namespace DeviceStandIn
 {
     public class CashRegisterStandIn
     {
-        const byte STX = 2, ETX = 3, EOT = 4, ENQ = 5, ACK = 6, NAK = 0x15, ETB = 0x17, RVI = 0x40;
+        protected const byte STX = 2, ETX = 3, EOT = 4, ENQ = 5, ACK = 6, NAK = 0x15, ETB = 0x17, RVI = 0x40;
 
         /// <summary>The error code the "E" frame carries when a read asks for a packet with no records.</summary>
         public const string NoRecordsError = "01";
 
         readonly TcpListener listener;
-        readonly Dictionary<string, List<byte[]>> records = new Dictionary<string, List<byte[]>>();
+        protected readonly Dictionary<string, List<byte[]>> records = new Dictionary<string, List<byte[]>>();
 
         public CashRegisterStandIn(int port)
         {
@@ -45,8 +57,9 @@ namespace DeviceStandIn
 
         public static void Main(string[] args)
         {
-            CashRegisterStandIn device = new CashRegisterStandIn(int.Parse(args[0]));
-            Console.WriteLine("Cash register stand-in listening on 127.0.0.1:" + device.Port);
+            bool taxi = args.Length > 1 && args[1] == "taxi";
+            CashRegisterStandIn device = taxi ? new TaximeterStandIn(int.Parse(args[0])) : new CashRegisterStandIn(int.Parse(args[0]));
+            Console.WriteLine((taxi ? "Taximeter" : "Cash register") + " stand-in listening on 127.0.0.1:" + device.Port);
             device.Run();
         }
 
@@ -83,7 +96,7 @@ namespace DeviceStandIn
             listener.Stop();
         }
 
-        void Serve(Stream link)
+        protected virtual void Serve(Stream link)
         {
             bool session = false;
             string packetID = null;
@@ -240,6 +253,67 @@ namespace DeviceStandIn
                     return true;
             }
             return false;
+        }
+    }
+
+    /// <summary>The taximeter in the taxi protocol (started with "taxi" after the port): see the top of the file.</summary>
+    public class TaximeterStandIn : CashRegisterStandIn
+    {
+        public TaximeterStandIn(int port) : base(port)
+        {
+        }
+
+        protected override void Serve(Stream link)
+        {
+            string writing = null; // the ID of the records being written, null after a read
+            int b;
+            while ((b = link.ReadByte()) >= 0)
+            {
+                if (b != STX)
+                    continue;
+                List<byte> frame = new List<byte> { STX };
+                do
+                {
+                    b = link.ReadByte();
+                    if (b < 0)
+                        throw new IOException("connection closed");
+                    frame.Add((byte)b);
+                } while (b != ETX);
+                // The ID, the fields, and last what follows the last CR: the checksum ("" in "100").
+                string[] parts = Encoding.ASCII.GetString(frame.ToArray(), 1, frame.Count - 2).Split('\r');
+                string id = parts[0];
+                if (id == "100")
+                {
+                    writing = null;
+                    List<byte[]> kept;
+                    int start;
+                    if (parts.Length > 3 && records.TryGetValue(parts[1], out kept) && int.TryParse(parts[3], out start) && start >= 0 && start < kept.Count)
+                        link.Write(kept[start], 0, kept[start].Length);
+                    else
+                        link.WriteByte(EOT);
+                }
+                else if (parts[parts.Length - 1] != Checksum(frame, frame.Count - 3))
+                {
+                    link.WriteByte(NAK);
+                }
+                else
+                {
+                    if (writing != id)
+                        records[id] = new List<byte[]>();
+                    writing = id;
+                    records[id].Add(frame.ToArray());
+                    link.WriteByte(ACK);
+                }
+            }
+        }
+
+        /// <summary>The XOR of the first count bytes (STX to the last CR), as 2 upper-case hex digits.</summary>
+        static string Checksum(List<byte> frame, int count)
+        {
+            int xor = 0;
+            for (int k = 0; k < count; k++)
+                xor ^= frame[k];
+            return xor.ToString("X2");
         }
     }
 }
