@@ -15,19 +15,19 @@ namespace Tests
 {
     /// <summary>
     /// PacketServiceEvent and PacketService driven as CommunicationProgressWindow drives them, over a
-    /// TCP medium to the cash register stand-in.
+    /// TCP medium to the cash register stand-in (or the taximeter stand-in).
     /// </summary>
     public class CommunicationTests : IDisposable
     {
-        readonly CashRegisterStandIn device = new CashRegisterStandIn(0);
-        readonly TestMedium medium;
-        readonly Dictionary<string, Packet> packets = new Dictionary<string, Packet>();
+        CashRegisterStandIn device;
+        TestMedium medium;
+        Dictionary<string, Packet> packets = new Dictionary<string, Packet>();
+        PacketService.DeviceType deviceType = PacketService.DeviceType.CashRegister;
 
         public CommunicationTests()
         {
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-            new Thread(device.Run) { IsBackground = true }.Start();
-            medium = new TestMedium(ServiceApp.Properties.Settings.Default.IP, device.Port);
+            Connect(new CashRegisterStandIn(0));
             Define("X_", "S", Field("DataPacketName", "str", "4"), Field("Type", "char", "1", value: "0"));
             Define("A#17", "B", Field("Index", "int", "3"), Field("Name", "str", "8"), Field("Price", "curr", "6", "2"));
             Define("E_", "E", Field("ErrorCode", "str", "2"));
@@ -37,6 +37,13 @@ namespace Tests
         {
             medium.Close();
             device.Stop();
+        }
+
+        void Connect(CashRegisterStandIn standIn)
+        {
+            device = standIn;
+            new Thread(device.Run) { IsBackground = true }.Start();
+            medium = new TestMedium(ServiceApp.Properties.Settings.Default.IP, device.Port);
         }
 
         [Fact]
@@ -72,6 +79,56 @@ namespace Tests
             Assert.Equal("ERROR", read.EndData.DataCollectionName);
             Assert.Equal(CashRegisterStandIn.NoRecordsError, read.EndData.Get("ErrorCode").Value);
             Assert.Empty(read.Received);
+        }
+
+        /// <summary>
+        /// The taximeter's tax rates (packet 202) written and read back with TaxiProtocol on, as
+        /// choosing "TXe / Interfejs Taxi" and the send and receive buttons set it up; the start
+        /// packets are those ControlsDataExchange.BuildStartPacketTaxi builds.
+        /// </summary>
+        [Fact]
+        public void TaximeterRatesAreWrittenAndReadBackInTheTaxiProtocol()
+        {
+            bool taxiProtocol = ServiceApp.Properties.Settings.Default.TaxiProtocol;
+            string deviceName = GlobalSettings.selectedDeviceName;
+            bool readFromTaxi = GlobalSettings.ReadFromTaxi;
+            int startReadCount = GlobalSettings.startReadCount;
+            try
+            {
+                ServiceApp.Properties.Settings.Default.TaxiProtocol = true;
+                GlobalSettings.selectedDeviceName = "TXe / Interfejs Taxi";
+                medium.Close();
+                device.Stop();
+                Connect(new TaximeterStandIn(0));
+                packets = new PacketsXMLReader().getPacketsDictionary();
+                deviceType = PacketService.DeviceType.Taxi;
+                string[] rates = { "2300", "0800", "0500", "9999", "9999", "9999", "9899" }; // as TaxRatesUC.GetValues gives them
+                DataCollection record = new DataCollection("202");
+                for (int i = 0; i < rates.Length; i++)
+                    record.Add(((char)('A' + i)).ToString(), rates[i]);
+                record.Add("Task", 1);
+                record.Add("Action", 1);
+
+                GlobalSettings.ReadFromTaxi = false;
+                Session write = Exchange(TaxiStart("0"), CommunicationDir.OUT, record);
+                Assert.Equal(CommunicationEvenType.EOT, write.End);
+                Assert.Equal("\u0002202\r2300\r0800\r0500\r9999\r9999\r9999\r9899\r3F\u0003", Encoding.ASCII.GetString(medium.Written.ToArray()));
+
+                medium.Written.Clear();
+                GlobalSettings.ReadFromTaxi = true;
+                GlobalSettings.startReadCount = 0;
+                Session read = Exchange(TaxiStart(GlobalSettings.startReadCount++), CommunicationDir.IN);
+                Assert.Equal(CommunicationEvenType.EOT, read.End);
+                Assert.Equal("\u0002100\r202\r0\r0000\r0\r0\r\u0003\u0002100\r202\r0\r0001\r0\r0\r\u0003", Encoding.ASCII.GetString(medium.Written.ToArray()));
+                Assert.Equal(new[] { "2300 800 500 9999 9999 9999 9899" }, read.Received.Select(r => string.Join(" ", "ABCDEFG".Select(f => ((tax)r.Get(f.ToString()).Value).Value))));
+            }
+            finally
+            {
+                ServiceApp.Properties.Settings.Default.TaxiProtocol = taxiProtocol;
+                GlobalSettings.selectedDeviceName = deviceName;
+                GlobalSettings.ReadFromTaxi = readFromTaxi;
+                GlobalSettings.startReadCount = startReadCount;
+            }
         }
 
         [Fact]
@@ -153,6 +210,19 @@ namespace Tests
             return start;
         }
 
+        /// <summary>The start packet "100" BuildStartPacketTaxi gives for 202 (Start is "0" on a write).</summary>
+        static DataCollection TaxiStart(object start)
+        {
+            DataCollection packet = new DataCollection("100");
+            packet.Add("DataID", "202");
+            packet.Add("DataPacketName", "202");
+            packet.Add("Type", '0');
+            packet.Add("Start", start);
+            packet.Add("Stop", '0');
+            packet.Add("Mode", "0");
+            return packet;
+        }
+
         static DataCollection Record(int index, string name, decimal price)
         {
             DataCollection record = new DataCollection("A#17");
@@ -183,7 +253,7 @@ namespace Tests
             Session session = new Session();
             Queue<DataCollection> feed = new Queue<DataCollection>(records);
             BlockingCollection<CommunicationEvenType> ended = new BlockingCollection<CommunicationEvenType>();
-            using (PacketServiceEvent service = new PacketServiceEvent(packets, medium, PacketService.DeviceType.CashRegister, "A#17"))
+            using (PacketServiceEvent service = new PacketServiceEvent(packets, medium, deviceType, "A#17"))
             {
                 service.CommunicationEvent = (sender, type, data, param) =>
                 {
