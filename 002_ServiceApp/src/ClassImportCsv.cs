@@ -118,18 +118,11 @@ namespace ServiceApp
                     }
                     for (int i = 0; i < splitedCsvLine.Length; i++)
                     {
-                        // For non-CSV input, any column listed in columnIsNullIfIsEqual always
-                        // gets the value from that dictionary, whatever the file contains.
+                        // For non-CSV input, a non-empty field keeps the file's value; an empty
+                        // field takes the default from columnIsNullIfIsEqual when it names the column.
                         if (rowFiledToDbNameMap[i].Length > 0 && splitedCsvLine[i].Length > 0)
                         {
-                            if (!columnIsNullIfIsEqual.ContainsKey(rowFiledToDbNameMap[i]))
-                            {
-                                dataCollection.Add(rowFiledToDbNameMap[i], splitedCsvLine[i]);
-                            }
-                            else
-                            {
-                                dataCollection.Add(rowFiledToDbNameMap[i], columnIsNullIfIsEqual[rowFiledToDbNameMap[i]]);
-                            }
+                            dataCollection.Add(rowFiledToDbNameMap[i], splitedCsvLine[i]);
                         }
                         else if (rowFiledToDbNameMap[i].Length > 0 && splitedCsvLine[i].Length == 0)
                         {
