@@ -161,14 +161,39 @@ namespace Tests
                 "KeyCode", 0);
         }
 
+        /// <summary>
+        /// Types a name into the grid's new row, as a user does, and gives back the Index and EAN
+        /// the row then shows.
+        /// </summary>
+        private static string[] TypeNameIntoNewRow(SuperUserCtrl c, string name)
+        {
+            DataGridView grid = (DataGridView)c.Controls["dataGridView1"];
+            using (Form form = new Form())
+            {
+                form.Controls.Add(c);
+                form.Show();
+                DataGridViewRow row = grid.Rows[grid.NewRowIndex];
+                grid.CurrentCell = row.Cells["nameColumn"];
+                grid.BeginEdit(false);
+                grid.EditingControl.Text = name;
+                grid.EndEdit();
+                string[] shown = { row.Cells["indexColumn"].Value.ToString(), row.Cells["eanColumn"].Value.ToString() };
+                form.Controls.Remove(c);
+                form.Close();
+                return shown;
+            }
+        }
+
         [Fact]
         public void PluListGivesBackItsRecordsAndDeletesAll()
         {
             SuperUserCtrl c = Create("PLU_EX_UC");
-            DataCollection[] device = { Plu(1, "9", "", "A"), Plu(2, "10", "", "B") };
+            DataCollection[] device = { Plu(1, "9", "", "A"), Plu(2, "5901234123457", "", "B") };
             c.SetValues(device[0], DataExchangeType.MULTIPLE, true);
             c.SetValues(device[1], DataExchangeType.MULTIPLE, false);
             Assert.Equal(device.Select(Dump), ReadAll(c, DataExchangeType.MULTIPLE));
+            // A name typed into the new row makes a new PLU after the highest index and EAN.
+            Assert.Equal(new[] { "3", "5901234123458" }, TypeNameIntoNewRow(c, "Chleb"));
             Assert.All(ReadAll(c, DataExchangeType.DELETE_ALL), r => Assert.StartsWith("Task=0;", r));
             Assert.StartsWith("Task=1;", ReadAll(c, DataExchangeType.MULTIPLE)[0]);
         }
@@ -186,7 +211,7 @@ namespace Tests
             };
             c.SetGlobalProviders(db, null, null, null);
 
-            DataCollection[] device = { Plu(1, "9", "10", "A"), Plu(2, "10", "9", "Z"), Plu(3, "8", "", "B") };
+            DataCollection[] device = { Plu(1, "5901234123457", "10", "A"), Plu(2, "5901234123464", "9", "Z"), Plu(3, "5901234123440", "", "B") };
             for (int i = 0; i < device.Length; i++)
             {
                 device[i].Add("DiscountIndex", 0);
@@ -197,19 +222,7 @@ namespace Tests
             Assert.Equal(new[] { device[2], device[1], device[0] }.Select(d => Dump(d).Replace("PTU=Z", "PTU=G")), ReadAll(c, DataExchangeType.MULTIPLE));
 
             // A name typed into the new row makes a new PLU after the highest index and EAN.
-            DataGridView grid = (DataGridView)c.Controls["dataGridView1"];
-            using (Form form = new Form())
-            {
-                form.Controls.Add(c);
-                form.Show();
-                grid.CurrentCell = grid.Rows[3].Cells["nameColumn"];
-                grid.BeginEdit(false);
-                grid.EditingControl.Text = "Nowy";
-                grid.EndEdit();
-                Assert.Equal("4", grid.Rows[3].Cells["indexColumn"].Value.ToString());
-                Assert.Equal("11", grid.Rows[3].Cells["eanColumn"].Value.ToString());
-                form.Close();
-            }
+            Assert.Equal(new[] { "4", "5901234123465" }, TypeNameIntoNewRow(c, "Nowy"));
         }
 
         [Fact]

@@ -593,12 +593,12 @@ namespace ComponentsLib.DesignUserControls
                 int indexLastPLU = pluList[pluList.Count - 1].Index;
                 // Sorting by length, then ordinally, gives numeric order for digit-only EANs
                 // without leading zeros ("9" before "10"), and leaves pluList in that order.
-                // int.Parse requires the last EAN to be numeric.
+                // long.Parse requires the last EAN to be numeric.
                 pluList.Sort(delegate(PLU plu1, PLU plu2)
                 {
                     return plu1.Ean.Length != plu2.Ean.Length ? plu1.Ean.Length.CompareTo(plu2.Ean.Length) : string.CompareOrdinal(plu1.Ean, plu2.Ean);
                 });
-                int eanLastPlu = int.Parse(pluList[pluList.Count - 1].Ean);
+                long eanLastPlu = long.Parse(pluList[pluList.Count - 1].Ean);
 
                 PLU newPlu = new PLU();
                 newPlu.Index = indexLastPLU + 1;

@@ -283,10 +283,10 @@ namespace ComponentsLib.DesignUserControls
                 int maxIndex = pluList[pluList.Count - 1].Index;
 
                 // Sorting by length, then ordinally, gives numeric order for digit-only EANs
-                // without leading zeros ("9" before "10"). int.Parse throws on non-digits or on
-                // values above 2147483647.
+                // without leading zeros ("9" before "10"). long.Parse throws on non-digits, and takes
+                // an EAN-13 such as 5901234123457.
                 pluList.Sort((plu1, plu2) => plu1.Ean.Length != plu2.Ean.Length ? plu1.Ean.Length.CompareTo(plu2.Ean.Length) : string.CompareOrdinal(plu1.Ean, plu2.Ean));
-                int maxEan = int.Parse(pluList[pluList.Count - 1].Ean);
+                long maxEan = long.Parse(pluList[pluList.Count - 1].Ean);
 
                 // Example: indexes 3 and 7 with EANs "9" and "10" give Index 8 and EAN "11". The
                 // list is left sorted by EAN.
