@@ -525,6 +525,10 @@ namespace ComponentsLib.DesignUserControls
                     }
                 }
 
+                // Panama E bypasses the dictionaries here too, so position 10 is stored as 6.
+                if (devName.Equals("Panama E"))
+                    val = (newIndex == 10) ? 6 : newIndex;
+
                 dc.Add(ConnectionWithField, val);
 
                 return dc;
