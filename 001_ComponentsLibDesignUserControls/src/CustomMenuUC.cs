@@ -14,8 +14,8 @@ namespace ComponentsLib.DesignUserControls
     public class CustomMenuUC : SuperUserCtrl
     {
         XmlDocument xmlFunctionsDoc;
-        public List<CustomMenuItem> categories;
-        public List<CustomMenuItem> functions;
+        public List<CustomMenuItem> categories = new List<CustomMenuItem>();
+        public List<CustomMenuItem> functions = new List<CustomMenuItem>();
         private ListBox functionsListBox;
 
         /// <summary>
@@ -41,6 +41,7 @@ namespace ComponentsLib.DesignUserControls
             if (values == null) return true;
             CustomMenuItem newKey = null;
             int newId = 0;
+            bool parentKnown = false;
             for (int i = 0; i < 30; i++)
             {
                 // Codes that do not parse as integers are skipped; they do not end the scan.
@@ -49,12 +50,15 @@ namespace ComponentsLib.DesignUserControls
                 else
                     continue;
 
-                if (newKey == null) continue;
+                if (newKey == null) { if (newId > 990) parentKnown = false; continue; }
                 // A level-1 code attaches to the most recently added top-level node, so each
                 // category's code must come before the codes of its functions.
                 if (newKey.Level == 0)
+                {
                     treeView1.Nodes.Add(newKey.Description).Tag = newKey.IdOfFunction;
-                else
+                    parentKnown = true;
+                }
+                else if (parentKnown)
                     treeView1.Nodes[treeView1.Nodes.Count - 1].Nodes.Add(newKey.Description).Tag = newKey.IdOfFunction;
             }
             return true;
@@ -177,7 +181,7 @@ namespace ComponentsLib.DesignUserControls
             catch
             {
                 MessageBox.Show("Problem loading " + menuFuncFilePath + "in keyboard user control");
-                // If the load fails, categories and functions stay unset.
+                // If the load fails, categories and functions stay empty.
                 return;
             }
                 
