@@ -125,14 +125,12 @@ namespace ComponentsLib.DesignUserControls
         }
 
         /// <summary>
-        /// CleanWholeForm rebuilds the rows. The label list is then replaced by an empty one, which
-        /// is refilled from a row's combo items the next time a value is written.
+        /// CleanWholeForm rebuilds the rows and refills the label list from their combo items.
         /// </summary>
         public override void DeleteAllClicked()
         {
             this.CleanWholeForm();
             discounts = new List<Discount>();
-            this.comboBoxItemsStringList = new List<string>();
         }
         
         public override bool SetValues(DataCollection values, DataExchangeType dataExchangeType, bool firstWrite)
@@ -320,11 +318,11 @@ namespace ComponentsLib.DesignUserControls
                 value = value.Replace(",", ".");
                 int decimalMarkIndex = value.IndexOf(".");
                 value = value.Replace(".", "");
-                if (value.Length - decimalMarkIndex < 2)
+                while (value.Length - decimalMarkIndex < 2)
                 {
                     value += "0";
                 }
-                else if (value.Length - decimalMarkIndex > 2)
+                if (value.Length - decimalMarkIndex > 2)
                 {
                     value = value.Substring(0, (decimalMarkIndex + 2));
                 }
