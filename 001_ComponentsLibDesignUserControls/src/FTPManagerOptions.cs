@@ -78,10 +78,10 @@ namespace ComponentsLib.DesignUserControls
                 // retry interval
                 int retryInterval = (int)(values.Get("RetryInterval").Value);
 
-                uint reportOptions1Value = Convert.ToUInt32(values.Get("ReportOptions1").Value);
+                uint reportOptions1Value = unchecked((uint)Convert.ToInt64(values.Get("ReportOptions1").Value));
                 int dataOptions = (int)(values.Get("DataOptions").Value);
                 int exportSettings = (int)(values.Get("ExportSettings").Value);
-                uint reportOptions2Value = Convert.ToUInt32(values.Get("ReportOptions2").Value);
+                uint reportOptions2Value = unchecked((uint)Convert.ToInt64(values.Get("ReportOptions2").Value));
                 int reportPrintoutOptionsValue = (int)(values.Get("ReportPrintoutOptions").Value);
                 int reportListToPrintValue = (int)(values.Get("ReportListToPrint").Value);
 
