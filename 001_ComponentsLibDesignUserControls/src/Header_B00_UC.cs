@@ -252,7 +252,7 @@ namespace ComponentsLib.DesignUserControls
 
                                 // The space ends the last control word so the text is not read as
                                 // part of it.
-                                value += " " + value2;
+                                value += " " + value2.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}");
 
 							    // Colors are reset so the inversion does not carry into the next
 							    // line.
@@ -385,7 +385,7 @@ namespace ComponentsLib.DesignUserControls
 				if (changeBold)
 				{
 					// A second click on a double-height line returns it to the base size.
-					if (headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
+					if (headerRichTextBox.SelectionFont != null && headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
 					{
 						headerRichTextBox.SelectionFont = new Font(orginalFont.FontFamily, orginalFont.Size);
 						boldToolStripButton.Checked = false;
@@ -453,11 +453,13 @@ namespace ComponentsLib.DesignUserControls
 				{
 					if (lp.startPos < 0)
 						lp.startPos = 0;
+					else if (skipReturn)
+						lp.startPos = lp.endPos + 1;
 					lp.lineNo++;
 					lp.endPos = i;
 					skipReturn = true;
 				}
-				else if (lp.endPos > 0 & skipReturn)
+				else if (lp.endPos >= 0 & skipReturn)
 				{
 					lp.startPos = lp.endPos + 1;
 					skipReturn = false;
@@ -466,6 +468,9 @@ namespace ComponentsLib.DesignUserControls
 				if (cursorPos >= lp.startPos && cursorPos <= lp.endPos)
 					break;
 			}
+
+			if (skipReturn && i == headerRichTextBox.Text.Length)
+				lp.startPos = lp.endPos + 1;
 
 			// endPos becomes the loop index: the newline's index on a break, otherwise the text
 			// length. For "ab\ncd" with the cursor at 1 this gives start 0, end 2 and lineLen 2.
@@ -509,7 +514,7 @@ namespace ComponentsLib.DesignUserControls
 					headerRichTextBox.SelectionLength = lp.lineLen;
 					if (headerRichTextBox.SelectionAlignment == HorizontalAlignment.Center)
 						headerLine.attrs |= (int)Attributes.centered;
-					if (headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
+					if (headerRichTextBox.SelectionFont != null && headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
 						headerLine.attrs |= (int)Attributes.doubleHeight;
 					if (headerRichTextBox.SelectionBackColor == Color.Black)
 						headerLine.attrs |= (int)Attributes.invert;
@@ -535,7 +540,7 @@ namespace ComponentsLib.DesignUserControls
 			centerToolStripButton.Enabled = true;
 			invertToolStripButton.Enabled = true;
 
-			if (headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
+			if (headerRichTextBox.SelectionFont != null && headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
 				boldToolStripButton.Checked = true; 
 			else 
 				boldToolStripButton.Checked = false;
