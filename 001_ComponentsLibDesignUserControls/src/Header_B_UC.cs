@@ -107,7 +107,7 @@ namespace ComponentsLib.DesignUserControls
 
                 rtf += @"\pard";
                 rtf += @"\fs20";
-                string str = txt.Replace("\n", @"\par\pard\fs20 ");
+                string str = txt.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}").Replace("\n", @"\par\pard\fs20 ");
                 rtf +=  @" " + str + @"\par" + "\r\n";
                 
                 rtf += @"}" + "\r\n";
@@ -202,13 +202,15 @@ namespace ComponentsLib.DesignUserControls
                 {
                     if (lp.startPos < 0)
                         lp.startPos = 0;
+                    else if (nextLine)
+                        lp.startPos = lp.endPos + 1;
                     lp.lineNo++;
                     lp.endPos = i;
                     nextLine = true;
                 }
                 else
                 {
-                    if ((lp.endPos > 0) && (nextLine))
+                    if ((lp.endPos >= 0) && (nextLine))
                     {
                         lp.startPos = lp.endPos + 1;
                         nextLine = false;
@@ -222,6 +224,8 @@ namespace ComponentsLib.DesignUserControls
                     break;
                 }
             }
+            if (nextLine && i == headerRichTextBox.Text.Length)
+                lp.startPos = lp.endPos + 1;
             lp.endPos = i;
             if (lp.endPos >= 0 && lp.startPos < 0)
             {
@@ -293,7 +297,7 @@ namespace ComponentsLib.DesignUserControls
             boldToolStripButton.Enabled =
             leftToolStripButton.Enabled =
             centerToolStripButton.Enabled = true;
-            if (headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
+            if (headerRichTextBox.SelectionFont != null && headerRichTextBox.SelectionFont.Size >= orginalFont.Size * 2)
                 boldToolStripButton.Checked = true;
             else
                 boldToolStripButton.Checked = false;
