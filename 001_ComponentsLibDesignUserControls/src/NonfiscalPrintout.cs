@@ -70,6 +70,7 @@ namespace ComponentsLib.DesignUserControls
             {
                 printAfterReciept = false;
             }
+            dataCollection.UpdateOrAdd("PrintAfterReciept", printAfterReciept.ToString());
         }
 
         private void comboBoxHeaderType_SelectedIndexChanged(object sender, EventArgs e)
