@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -105,9 +106,9 @@ namespace ComponentsLib.DesignUserControls
 
 			//validate decimal
 			decimal val = 0;
-			// The dot is turned into a comma before parsing with the current culture. Unparsable
+			// A comma is turned into a dot before parsing with the invariant culture. Unparsable
 			// text leaves val at 0.
-			decimal.TryParse(receiptPriceTextBox.Text.Replace(".", ","), out val);
+			decimal.TryParse(receiptPriceTextBox.Text.Replace(",", "."), NumberStyles.Number, CultureInfo.InvariantCulture, out val);
 			string price = val.ToString("0.00");
 			// Up to 7 integer digits and 2 decimals. For example, 12345678 formats with eight
 			// integer digits, fails the pattern and is sent as "0".
@@ -631,7 +632,7 @@ namespace ComponentsLib.DesignUserControls
 		private void receiptPriceTextBox_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Only digits, control keys and a single '.' can be typed. A comma cannot be typed;
-			// generateNewDataCollections turns the dot into a comma before parsing.
+			// generateNewDataCollections parses the dot as the decimal mark.
 			if (!char.IsControl(e.KeyChar) && !char.IsDigit(e.KeyChar) && (e.KeyChar != '.'))
 			{
 				e.Handled = true;
