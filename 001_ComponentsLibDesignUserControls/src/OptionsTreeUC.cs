@@ -604,9 +604,9 @@ namespace ComponentsLib.DesignUserControls
 
             foreach (TreeNode node in triStateTreeView.Nodes[nodeIndex - 1].Nodes[2].Nodes)
             {
-                // Inserts a zero whenever the string is exactly 6 long while group 3 is read. This
+                // Inserts a zero before the first item of group 3 when the string is exactly 6 long. This
                 // matches the bit SetValues skips when the first two groups hold 6 items.
-                if (sb.Length == 6)
+                if (node.Index == 0 && sb.Length == 6)
                     sb.Append(0);
 
                 if (node.Checked)
