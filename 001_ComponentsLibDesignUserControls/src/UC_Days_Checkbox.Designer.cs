@@ -30,6 +30,7 @@ namespace ComponentsLib.DesignUserControls
       this.checkedListBox1.Size = new System.Drawing.Size(120, 109);
       this.checkedListBox1.TabIndex = 0;
       this.checkedListBox1.SelectedIndexChanged += new System.EventHandler(this.checkedListBox1_SelectedIndexChanged);
+      this.checkedListBox1.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.checkedListBox1_SelectedIndexChanged);
       // 
       // UC_Days_Checkbox
       // 
