@@ -149,6 +149,8 @@ namespace ComponentsLib.DesignUserControls
             // rightsFlags is built before the loop because each Checked change can raise
             // AfterCheck, which rewrites selectedRole's flags from the tree. BeforeCheck cancels
             // changes on grey nodes, so those keep their tick whatever the stored bit is.
+            if (this.triStateTreeView.Nodes.Count == 0)
+                return;
             int nodeCount = this.triStateTreeView.Nodes[0].Nodes.Count;
             int j = 63;
             for (int i = 0; i < nodeCount; i++)
@@ -249,6 +251,7 @@ namespace ComponentsLib.DesignUserControls
                 addToDataGridAndList(values);
             }
             this.dataGridView1.CurrentCell = null;
+            selectedRole = null;
 
             /* after reading we set all tasks to "unchanged" */
             setActions(1);
