@@ -263,17 +263,14 @@ namespace ServiceApp
                 // in the catch below.
                 info = update.getUpdateInfo(updateURL, versionFile, downloadFolder, 1);
                 CultureInfo cult = CultureInfo.InvariantCulture;
-                // Versions are compared as numbers after the dots are removed, so "1.2.10" becomes
-                // 1210 and "1.3.0" becomes 130. This only orders correctly when every part has the
-                // same number of digits. The current version is parsed with the UI culture, but
-                // the new one with the invariant culture.
-                decimal CVersion = Decimal.Parse(AppSettings.CurrentVersion.Replace(".", ""));
-                decimal NVersion = Decimal.Parse(info[1].Replace(".", ""), cult);
+                // Versions are compared part by part as numbers, so "1.3.0" is newer than
+                // "1.2.10". A missing part counts as 0.
+                int versionOrder = update.CompareVersionStrings(info[1], AppSettings.CurrentVersion, cult);
 
                 procesUpdate.Content = ServiceApp.Properties.Resources.UpdateButton;
 
 
-                if (NVersion > CVersion)
+                if (versionOrder > 0)
                 {
                     // The update button appears only when the check finds a newer version. It is
                     // hidden again if a later check finds none.

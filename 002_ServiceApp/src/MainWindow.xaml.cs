@@ -269,10 +269,8 @@ namespace ServiceApp
                 updateInfo = update.getUpdateInfo(newAdress, nextServerUpdateFileName, correntAppFolder, 1);
 
                 CultureInfo enUS = System.Globalization.CultureInfo.InvariantCulture;
-                decimal correntAppCurrentV = Decimal.Parse(AppSettings.CurrentVersion.Replace(".", ""));
-                decimal onlineAppCurrentV = Decimal.Parse(updateInfo[1].Replace(".", ""), enUS);
 
-                if (onlineAppCurrentV > correntAppCurrentV)
+                if (update.CompareVersionStrings(updateInfo[1], AppSettings.CurrentVersion, enUS) > 0)
                 {
                     MessageBoxResult result = System.Windows.MessageBox.Show(Properties.Resources.NewVersionAvailable + "\n" +
                         Properties.Resources.DoYouWantToUpdateNow + "\n\n" +

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 
 namespace ServiceApp
@@ -31,6 +33,24 @@ namespace ServiceApp
         {
             webdata.downloadFromWeb(url, file, downloadFolder);
             Process.Start(updater, "\"" + processToEnd + "\" \"" + postProcess + "\" " + mode);
+        }
+
+        /// <summary>
+        /// Compares two versions part by part as numbers, so "1.3.0" is newer than "1.2.10". A
+        /// missing part counts as 0. Returns more than 0 when a is newer than b.
+        /// </summary>
+        public static int CompareVersionStrings(string a, string b, CultureInfo cult)
+        {
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                decimal x = i < pa.Length ? Decimal.Parse(pa[i], cult) : 0;
+                decimal y = i < pb.Length ? Decimal.Parse(pb[i], cult) : 0;
+                if (x != y)
+                    return x.CompareTo(y);
+            }
+            return 0;
         }
     }
 }
