@@ -30,8 +30,8 @@ namespace ServiceApp
             for (int i = 0; i < toImport.Length; i++)
             {
                 Packet pack = AvailablePackets[toImport[i].TableDefEntry.PacketId];
-                // The length is End minus Start. The offset is in bytes, counted as characters
-                // plus 2 for CRLF.
+                // The length is End minus Start. The offset is in bytes, counted in the file as
+                // read, line endings included.
                 return ClassImportCsv.ImportToDb(pack.DbTablename, toImport[i].TableDefEntry.DbColumnNames, null, csvFileName, toImport[i].DataStartPosiotion, toImport[i].DataEndPosiotion - toImport[i].DataStartPosiotion, dataBase, pack, toImport[i].TableDefEntry.columnIsNullIfIsEqual, dropTable, pluAndDeposit, separator, 0 , true, worker);
             }
             return false;
@@ -49,7 +49,15 @@ namespace ServiceApp
 
             try
             {
+                byte[] fileBytes = File.ReadAllBytes(csvFileName);
                 StreamReader sr = new StreamReader(csvFileName, System.Text.Encoding.Default);
+                sr.Peek();
+                System.Text.Encoding enc = sr.CurrentEncoding;
+                byte[] preamble = enc.GetPreamble();
+                if (BytesAt(fileBytes, 0, preamble))
+                {
+                    wskaznikPozycjiKonca = preamble.Length;
+                }
 
                 
                 List<TableEntry> tablesToImport = new List<TableEntry>();
@@ -58,10 +66,9 @@ namespace ServiceApp
                 for (int i = 0; i < skip; i++)
                 {
                     line = sr.ReadLine();
-                    // Assumes CRLF line endings and one byte per character. Multibyte characters
-                    // or LF-only files make the offsets drift. Example: skip=1 with header "a;b"
-                    // gives a start of 5.
-                    wskaznikPozycjiKonca += line.Length + 2;
+                    // Counts the encoded bytes of the line and its actual line ending. Example:
+                    // skip=1 with header "a;b" and CRLF gives a start of 5.
+                    wskaznikPozycjiKonca = NextLinePosition(fileBytes, wskaznikPozycjiKonca, line, enc);
                 }
                 te = new TableEntry();
                 te.DataStartPosiotion = wskaznikPozycjiKonca;
@@ -71,7 +78,7 @@ namespace ServiceApp
                 while (!sr.EndOfStream)
                 {
                     line = sr.ReadLine();
-                    wskaznikPozycjiKonca += line.Length + 2;
+                    wskaznikPozycjiKonca = NextLinePosition(fileBytes, wskaznikPozycjiKonca, line, enc);
 
                     // The last line is never checked against the length test, but its length is
                     // already counted in wskaznikPozycjiKonca.
@@ -119,6 +126,36 @@ namespace ServiceApp
                 System.Windows.MessageBox.Show(coMoze);
                 throw e;
             }
+        }
+
+        private static long NextLinePosition(byte[] data, long pos, string line, System.Text.Encoding enc)
+        {
+            pos += enc.GetByteCount(line);
+            foreach (string nl in new string[] { "\r\n", "\n", "\r" })
+            {
+                byte[] nb = enc.GetBytes(nl);
+                if (BytesAt(data, pos, nb))
+                {
+                    return pos + nb.Length;
+                }
+            }
+            return pos;
+        }
+
+        private static bool BytesAt(byte[] data, long pos, byte[] pattern)
+        {
+            if (pattern.Length == 0 || pos + pattern.Length > data.Length)
+            {
+                return false;
+            }
+            for (int k = 0; k < pattern.Length; k++)
+            {
+                if (data[pos + k] != pattern[k])
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 
