@@ -29,9 +29,11 @@ namespace ServiceApp
         public static bool ImportToDb(string tableName, List<string> rowFiledToDbNameMap, DefaultValueDef[] defaultsValues, string csvFile, long csvOffset, long csvLen,
             DBDataExchange dataBase, Packet packetDefinition, Dictionary<string, string> columnIsNullIfIsEqual, bool dropTable, bool pluAndDeposit, char separator, int skip, bool isCSV, BackgroundWorker worker)
         {
-            // The reader is never closed on any path. csvOffset must be a position that falls at
-            // the start of a line.
+            // The reader is closed on every path when the method returns. csvOffset must be a
+            // position that falls at the start of a line.
             StreamReader sr = new StreamReader(csvFile,System.Text.Encoding.Default);
+            try
+            {
             String[] splitedCsvLine;
             TypesLib.DataCollection dataCollection = new TypesLib.DataCollection();
             DBDataExchange.DataHandle dataHandle = null;
@@ -63,15 +65,18 @@ namespace ServiceApp
                 }
             }
 
-            // Setting the base stream position works here only because nothing has been read yet,
-            // so the reader's buffer is still empty.
+            // Peek lets the reader take the encoding from a byte order mark at the start of the
+            // file; the buffer it fills is dropped after the base stream position is set.
+            sr.Peek();
             sr.BaseStream.Position = csvOffset;
+            sr.DiscardBufferedData();
             while (true)
             {
-                // ReadLine returns null at the end of the file, and then line.Length throws. The
-                // loop relies on lengthRead reaching csvLen first.
-                line = sr.ReadLine();
-                lengthRead += line.Length + 2;
+                // The loop stops at the end of the file, or when lengthRead reaches csvLen.
+                int terminatorLength;
+                line = ReadLineCounted(sr, out terminatorLength);
+                if (line == null) break;
+                lengthRead += sr.CurrentEncoding.GetByteCount(line) + terminatorLength;
                 lineCounter++;
                 // Progress is a percentage of csvLen. If csvLen is 0, this divides by zero. Lines
                 // longer than expected can push the value past 100.
@@ -165,15 +170,15 @@ namespace ServiceApp
                             }
 
                            
-                            // Closing the dialog without choosing either button falls through, and
-                            // the short line is then processed. This indexes past its end.
+                            // Closing the dialog without choosing either button stops the import,
+                            // as Cancel does.
                             if (res == DialogBoxResult.Button1)
                             {
                                 //skip this line
                                 continue;
                             }
 
-                            if (res == DialogBoxResult.Button2) return false;
+                            return false;
                         }
                         else
                         {
@@ -290,14 +295,46 @@ namespace ServiceApp
                     return false;
                 }
 
-                // The loop stops once the byte count reaches csvLen. Because of CRLF counting, the
-                // last line must end on or just past that boundary.
+                // The loop stops once the byte count reaches csvLen. The last line must end on or
+                // just past that boundary.
                 if (!(lengthRead < csvLen)) break;
             }
 
 
             lineNameAndValueCountMissmatch = false;
             return true;
+            }
+            finally
+            {
+                sr.Close();
+            }
+        }
+
+        private static string ReadLineCounted(StreamReader sr, out int terminatorLength)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            terminatorLength = 0;
+            int c;
+            while ((c = sr.Read()) != -1)
+            {
+                if (c == '\n')
+                {
+                    terminatorLength = 1;
+                    return sb.ToString();
+                }
+                if (c == '\r')
+                {
+                    terminatorLength = 1;
+                    if (sr.Peek() == '\n')
+                    {
+                        sr.Read();
+                        terminatorLength = 2;
+                    }
+                    return sb.ToString();
+                }
+                sb.Append((char)c);
+            }
+            return sb.Length > 0 ? sb.ToString() : null;
         }
 
         public static string ListNamesWithValues(string[] line)
