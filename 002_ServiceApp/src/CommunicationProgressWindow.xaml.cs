@@ -569,6 +569,7 @@ namespace ServiceApp
             mCommunicationPendingInfo.WaitOne(500); // Wait for other thread pending info
             if (mCommunicationIsNotPending.WaitOne(10)) // Wait for other communication closing
             {
+                mCommunicationIsNotPending.Reset();
                 SendNextStartPacket();
             }
             mCommunicationPendingInfo.ReleaseMutex();
@@ -807,6 +808,11 @@ namespace ServiceApp
             {
                 if (Properties.Settings.Default.TaxiProtocol)
                 {
+                    if (m_TerminateReq.WaitOne(0))
+                    {
+                        break;
+                    }
+
                     FormToClose();
                 }
                 else
@@ -1115,9 +1121,9 @@ namespace ServiceApp
 
         private void openingContextMenu(object sender, ContextMenuEventArgs e)
         {
-            // Throws if the menu opens with no selected entry; the text is kept for the copy
+            // With no selected entry the text is empty; the text is kept for the copy
             // handler.
-            clipboard = ((ListBox)sender).SelectedItem.ToString();
+            clipboard = ((ListBox)sender).SelectedItem != null ? ((ListBox)sender).SelectedItem.ToString() : "";
             System.Windows.Controls.ContextMenu cm = new System.Windows.Controls.ContextMenu();
             cm.Items.Add("Kopiuj");
             Log.ContextMenu = cm;
