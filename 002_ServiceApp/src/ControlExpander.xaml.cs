@@ -347,7 +347,7 @@ namespace ServiceApp
             }
 
             if (item != null && onCheckBoxStateChange != null)
-                onCheckBoxStateChange(this, item, true);
+                onCheckBoxStateChange(this, item, false);
 
             if (countC <= count)
             {
