@@ -48,6 +48,11 @@ namespace ServiceApp
 
             m_DeviceFound = new DeviceFoundDelegate(OnDeviceFound);
 
+            if (!this.IsHandleCreated)
+            {
+                this.CreateHandle();
+            }
+
 
             StartScan();
         }
@@ -111,8 +116,8 @@ namespace ServiceApp
             }
         }
         /// <summary>
-        /// BeginInvoke needs a window handle, so one is created if the scan ends before the form is
-        /// shown.
+        /// BeginInvoke needs a window handle, which the constructor creates on the UI thread before
+        /// the scan starts.
         /// </summary>
         private void FinishSearch()
         {
@@ -404,7 +409,14 @@ namespace ServiceApp
                 case Keys.Return:
                     if (DeviceListView.Items.Count > 0)
                     {
-                        m_SelectedResult = (DeviceScanerResult)DeviceListView.Items[0].Tag;
+                        if (TypesLib.GlobalSettings.TXE_PROTOCOL)
+                        {
+                            Device device = new Device();
+                            device.Name = "TXe / Interfejs Taxi";
+                            m_SelectedResult = new DeviceScanerResult(device, TypesLib.GlobalSettings.TXE_PORT, 9600);
+                        }
+                        else
+                            m_SelectedResult = (DeviceScanerResult)DeviceListView.Items[0].Tag;
                         Properties.Settings.Default.GlobalOffline = false;
                         Close();
                     }
