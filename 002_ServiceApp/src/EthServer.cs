@@ -32,9 +32,9 @@ namespace ServiceApp
             localAddr = IPAddress.Parse("127.0.0.1");
 
             server = new TcpListener(IPAddress.Any, port);
+            this.statusLabel = label;
             listenThread = new Thread(new ThreadStart(ListenForClients));
             listenThread.Start();
-            this.statusLabel = label;
         }
 
         public void RequestStop()
@@ -157,7 +157,7 @@ namespace ServiceApp
         {
             get
             {
-                return tcpClient.ReceiveBufferSize;
+                return tcpClient.Available;
             }
         }
 
