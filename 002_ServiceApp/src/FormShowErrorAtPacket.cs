@@ -46,8 +46,8 @@ namespace ServiceApp
                 {
                     int idx = this.dataGridViewError.Rows.Add();
                     this.dataGridViewError.Rows[idx].Cells[0].Value = errorData.Get(i).Name;
-                    // A null Value throws here and the form fails to open.
-                    this.dataGridViewError.Rows[idx].Cells[1].Value = errorData.Get(i).Value.ToString();
+                    // A null Value is shown as an empty cell.
+                    this.dataGridViewError.Rows[idx].Cells[1].Value = errorData.Get(i).Value?.ToString();
                 }
             }
             else
