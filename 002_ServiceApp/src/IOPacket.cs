@@ -236,7 +236,8 @@ namespace ServiceApp
 
     public bool UpdateField(string name, object newValue)
     {
-      // Does not reset packetReady, unlike AddField and RemoweField.
+      // Resets packetReady, like AddField and RemoweField.
+      packetReady = false;
       return fieldData.Update(name, newValue);
     }
 
