@@ -76,6 +76,7 @@ namespace ServiceApp
             if (!created)
             {
                 recreateLogger();
+                created = true;
             }
 
             // Read on every call, so switching LogDB takes effect immediately. The file stays open
@@ -89,6 +90,7 @@ namespace ServiceApp
                 catch (System.IO.IOException)
                 {
                     tw.Close();
+                    created = false;
                 }
             }
         }
