@@ -111,7 +111,10 @@ namespace Lorrerio.Communication
 			{
 				m_HubClient.Write(data);
 			}
-			catch{}
+			catch
+			{
+				throw;
+			}
 		}
 
 		public override int InBufferCount
