@@ -83,10 +83,12 @@ namespace ServiceApp
     // Poziva se pre nego sto se zove Send u paket servisu
     public bool StartCommunication(DataCollection startPacket, Direction dir)
     {
-      // For inbound transfers MultiSend is switched off and stays off, since nothing here sets it
-      // back to true.
+      // For inbound transfers MultiSend is switched off; for outbound transfers it is switched
+      // back on.
       if (dir == Direction.IN)
         packetSender.MultiSend = false;
+      else
+        packetSender.MultiSend = true;
       // Stops any transfer still running and clears the queued output, so only the start packet
       // gets sent.
       packetSender.StopTransmision();
