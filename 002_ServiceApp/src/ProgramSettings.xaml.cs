@@ -127,9 +127,9 @@ namespace ServiceApp
                     }
                     else if (result2 == MessageBoxResult.No)
                     {
-                        // Unchecking the box runs twoCodes_Checked again, which recomputes both
+                        // Restoring the saved value runs twoCodes_Checked again, which recomputes both
                         // flags from the saved value.
-                        twoCodes.IsChecked = false;
+                        twoCodes.IsChecked = Properties.Settings.Default.TwoCodes;
                         return false;
                     }
                     // Once the user has answered, the prompt is not shown again on a later Apply
