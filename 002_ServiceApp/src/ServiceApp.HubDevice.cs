@@ -230,9 +230,15 @@ namespace ServiceApp
         {
             try
             {
-                // offset and count are not used; the whole buffer is sent, and any failure is
+                // Only count bytes starting at offset are sent, and any failure is
                 // shown in a message box instead of being thrown.
-                Link.Write(buffer);
+                byte[] data = buffer;
+                if (offset != 0 || count != buffer.Length)
+                {
+                    data = new byte[count];
+                    Array.Copy(buffer, offset, data, 0, count);
+                }
+                Link.Write(data);
             }
             catch (Exception ex)
             {
