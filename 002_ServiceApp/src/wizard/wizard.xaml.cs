@@ -1189,6 +1189,7 @@ namespace ServiceApp.wizard
                 listBoxPicked.Items.RemoveAt(listBoxPicked.Items.IndexOf(dragged.Content));
 
                 listBoxAvailable.Items.Add(paczka);
+                CheckIfReqSelected();
 
                 listBoxPicked.InvalidateVisual();
                 listBoxAvailable.InvalidateVisual();
@@ -1515,7 +1516,7 @@ namespace ServiceApp.wizard
         { 
             ResourceManager resources = new ResourceManager("ServiceApp.Properties.wizard", this.GetType().Assembly);
             
-            var t = (from entry in resources.GetResourceSet(System.Threading.Thread.CurrentThread.CurrentCulture, true, true).OfType<System.Collections.DictionaryEntry>() where entry.Value.ToString() == value select entry).FirstOrDefault();
+            var t = (from entry in resources.GetResourceSet(System.Threading.Thread.CurrentThread.CurrentUICulture, true, true).OfType<System.Collections.DictionaryEntry>() where entry.Value.ToString() == value select entry).FirstOrDefault();
 
             string ret = t.Key.ToString();
             return ret;
