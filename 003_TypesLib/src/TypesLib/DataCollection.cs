@@ -308,7 +308,7 @@ namespace TypesLib
             DataField field = new DataField();
             field.Name = name;
             field.Value = null;
-            field.Type = DataFieldType.DataFieldNull;
+            field.Type = Type;
             dataCollectionList.Add(field);
         }
 
@@ -855,9 +855,9 @@ namespace TypesLib
                         {
                             try
                             {
-                                // An Int32 parse failure is swallowed, leaving the old value in
-                                // place (often the original string), and Type is still changed
-                                // afterwards.
+                                // An Int32 parse failure is swallowed; a string value is then
+                                // taken as Int64 where it parses as one, any other value stays in
+                                // place, and Type is still changed afterwards.
                                 df.Value = Int32.Parse(df.Value.ToString());
                             }
                             catch
@@ -865,9 +865,10 @@ namespace TypesLib
                             }
                             finally
                             {
-                                if (df.Value.ToString() == "")
+                                long longValue;
+                                if (df.Value is string && Int64.TryParse(df.Value.ToString(), out longValue))
                                 {
-                                    df.Value = Int64.Parse(df.Value.ToString());
+                                    df.Value = longValue;
                                 }
                             }
                         }
