@@ -86,6 +86,10 @@ namespace Tests
             Assert.Equal("D#00", tables[1].TableDefEntry.PacketId);
             Assert.Equal("Code", tables[1].TableDefEntry.DbColumnNames[0]);
 
+            File.WriteAllText(file, "[TANGOEXPORT]\n[PLU.DB]\nNazwa;EAN\nMleko;590\nChleb;591\n[Other.DB]\nx\n");
+            text = File.ReadAllText(file);
+            Assert.Equal("Mleko;590\nChleb;591\n", data(ClassTango98Import.GetAvaibleTablesToImport(file)[0]));
+
             File.WriteAllText(file, "[PLU.DB]\r\nx\r\n");
             Assert.Null(ClassTango98Import.GetAvaibleTablesToImport(file));
         }

@@ -128,7 +128,7 @@ namespace ServiceApp
             }
         }
 
-        private static long NextLinePosition(byte[] data, long pos, string line, System.Text.Encoding enc)
+        internal static long NextLinePosition(byte[] data, long pos, string line, System.Text.Encoding enc)
         {
             pos += enc.GetByteCount(line);
             foreach (string nl in new string[] { "\r\n", "\n", "\r" })
@@ -142,7 +142,7 @@ namespace ServiceApp
             return pos;
         }
 
-        private static bool BytesAt(byte[] data, long pos, byte[] pattern)
+        internal static bool BytesAt(byte[] data, long pos, byte[] pattern)
         {
             if (pattern.Length == 0 || pos + pattern.Length > data.Length)
             {

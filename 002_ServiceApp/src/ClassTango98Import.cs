@@ -198,21 +198,23 @@ namespace ServiceApp
             string line1;
             TableEntry entry = null;
             long dataEnd = 0;
-            // Offsets count characters and add 2 per line. They match file positions only when
-            // every line ends in CR LF and every character takes one byte in Encoding.Default.
+            // Offsets are byte positions in the file, counted as ClassCsvImport counts them.
             long currentLinePosiotion = 0;
             try
             {
+                byte[] fileBytes = File.ReadAllBytes(csvFileName);
                 StreamReader reader = new StreamReader(csvFileName, Encoding.Default);
 
                 List<TableEntry> tmpResults = new List<TableEntry>();
                 List<TableEntry> results = new List<TableEntry>();
 
                 // The first line must contain [TANGOEXPORT], otherwise null is returned. An empty
-                // file makes ReadLine return null, the Length access throws, and the catch also
+                // file makes ReadLine return null, the byte count throws, and the catch also
                 // returns null.
                 line = reader.ReadLine();
-                currentLinePosiotion += line.Length + 2;  //+2 ze względu na znak końca wiersza
+                if (ClassCsvImport.BytesAt(fileBytes, 0, reader.CurrentEncoding.GetPreamble()))
+                    currentLinePosiotion = reader.CurrentEncoding.GetPreamble().Length;
+                currentLinePosiotion = ClassCsvImport.NextLinePosition(fileBytes, currentLinePosiotion, line, reader.CurrentEncoding);
 
                 if (!line.Contains("[TANGOEXPORT]"))
                         return null; 
@@ -224,7 +226,7 @@ namespace ServiceApp
                     dataEnd = currentLinePosiotion;
 
                     line = reader.ReadLine();
-                    currentLinePosiotion += line.Length + 2; //+2 ze względu na znak końca wiersza
+                    currentLinePosiotion = ClassCsvImport.NextLinePosition(fileBytes, currentLinePosiotion, line, reader.CurrentEncoding);
                     // The last line of the file is never examined as a tag. It stays inside the
                     // open table, whose end is set after it below.
                     if(reader.EndOfStream)
@@ -249,7 +251,7 @@ namespace ServiceApp
                             // Example: tag "[PLU.DB]" at offset 100 takes 8 + 2, so a 30-character
                             // line after it puts DataStartPosiotion at 142.
                             line1 = reader.ReadLine();
-                            currentLinePosiotion += line1.Length +2;
+                            currentLinePosiotion = ClassCsvImport.NextLinePosition(fileBytes, currentLinePosiotion, line1, reader.CurrentEncoding);
 
                             entry = new TableEntry();
                             entry.TagInFile = line;
