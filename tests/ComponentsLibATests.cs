@@ -151,6 +151,14 @@ namespace Tests
                 combo.SetValues(Record(("COM1Device", 99)), DataExchangeType.normal, true);
                 Assert.Equal(0, combo.GetValues(DataExchangeType.normal, true).Get("COM1Device").Value);
             }
+            // Panama E shows stored 6 at position 10 and stores it back as 6.
+            GlobalSettings.selectedDeviceName = "Panama E";
+            combo = new COMSettingsComboBox { ConnectionWithField = "COM1Device" };
+            using (Host(combo))
+            {
+                combo.SetValues(Record(("COM1Device", 6)), DataExchangeType.normal, true);
+                Assert.Equal(6, combo.GetValues(DataExchangeType.normal, true).Get("COM1Device").Value);
+            }
         }
 
         [Fact]
@@ -221,6 +229,17 @@ namespace Tests
                 Assert.Equal("Happy hour", second.Get("Name").Value);
                 Assert.NotNull(discounts.GetValues(DataExchangeType.normal, false));
                 Assert.Null(discounts.GetValues(DataExchangeType.normal, false));
+
+                // After delete-all a row still sends the type chosen in it, and an amount that
+                // ends with the decimal mark goes out in hundredths.
+                discounts.DeleteAllClicked();
+                DataGridView grid = (DataGridView)discounts.Controls.Find("dataGridView1", true)[0];
+                DataGridViewComboBoxCell type = (DataGridViewComboBoxCell)grid.Rows[0].Cells["typeColumn"];
+                type.Value = type.Items[3];
+                grid.Rows[0].Cells["valueColumn"].Value = "12,";
+                DataCollection typed = discounts.GetValues(DataExchangeType.normal, true);
+                Assert.Equal(3, typed.Get("Type").Value);
+                Assert.Equal("1200", typed.Get("Value").Value);
             }
         }
 
@@ -308,6 +327,11 @@ namespace Tests
                 foreach (string field in new[] { "ConnectionOptions", "Start", "Stop", "ConnectionInterval", "RetryCount", "RetryInterval",
                                                  "ReportOptions1", "DataOptions", "ExportSettings", "ReportOptions2", "ReportPrintoutOptions", "ReportListToPrint" })
                     Assert.Equal(record.Get(field).Value, back.Get(field).Value);
+
+                // A word with bit 31 set, as GetValues gives it for the 32nd report, loads again.
+                record.Update("ReportOptions1", unchecked((int)0x80000205));
+                options.SetValues(record, DataExchangeType.normal, true);
+                Assert.Equal(0x205, options.GetValues(DataExchangeType.normal, true).Get("ReportOptions1").Value);
             }
         }
 
@@ -384,7 +408,7 @@ namespace Tests
         {
             Header_B00_UC header = new Header_B00_UC();
             DataCollection record = Record(("Line1Text", "SKLEP"), ("Line1Attributes", 3), ("Line2Text", "ul. Dluga 1"), ("Line2Attributes", 1),
-                ("Line3Text", "NIP 123"), ("Line3Attributes", 0), ("Line4Text", ""), ("Line4Attributes", 0),
+                ("Line3Text", "NIP {123}\\"), ("Line3Attributes", 0), ("Line4Text", ""), ("Line4Attributes", 0),
                 ("Line5Text", ""), ("Line5Attributes", 0), ("Line6Text", ""), ("Line6Attributes", 0));
             using (Host(header))
             {
@@ -404,8 +428,8 @@ namespace Tests
             Header_B_UC header = new Header_B_UC();
             using (Host(header))
             {
-                header.SetValues(Record(("Text", "SKLEP\nul. Dluga 1")), DataExchangeType.normal, true);
-                Assert.Equal(new[] { "SKLEP", "ul. Dluga 1" }, ((string)header.GetValues(DataExchangeType.normal, true).Get("Text").Value).Split('\n').Where(l => l.Length > 0));
+                header.SetValues(Record(("Text", "SKLEP {1}\nul. Dluga 1\\2")), DataExchangeType.normal, true);
+                Assert.Equal(new[] { "SKLEP {1}", "ul. Dluga 1\\2" }, ((string)header.GetValues(DataExchangeType.normal, true).Get("Text").Value).Split('\n').Where(l => l.Length > 0));
                 Assert.Equal(12, header.GetValues(DataExchangeType.FacordDataSet, true).Count);
             }
         }

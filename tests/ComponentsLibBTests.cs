@@ -152,6 +152,12 @@ namespace Tests
             Assert.Equal("Mode=3", Dump(c.GetValues(DataExchangeType.MULTIPLE, true)));
             Assert.False(c.SetValues(Record("Mode", 1), DataExchangeType.MULTIPLE, false));
             Assert.False(c.SetValues(null, DataExchangeType.MULTIPLE, true));
+
+            // In multi-edit mode a box ticked without a change of selection counts as an edit.
+            c.SetGlobalProviders(null, delegate { }, null, null);
+            c.SetValues(null, DataExchangeType.detMultimodeEdit, true);
+            ((CheckedListBox)c.Controls["checkedListBox1"]).SetItemChecked(1, true);
+            Assert.Equal("Mode=2", Dump(c.GetValues(DataExchangeType.MULTIPLE, true)));
         }
 
         private static DataCollection Plu(int index, string ean, string tandem, string ptu)
@@ -279,6 +285,11 @@ namespace Tests
             Assert.Equal("Action=0;Index=19;LineID=0;_reserved=;Attrib1=;Attrib2=;Attrib3=;Attrib4=;Text1=;Text2=;Text3=;Text4=", sent[20]);
             Assert.Equal(Dump(line), sent[21]);
 
+            // The dot is the decimal mark whatever the culture.
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            c.Controls["receiptPriceTextBox"].Text = "12.50";
+            Assert.EndsWith(";Price=12.50", ReadAll(c, DataExchangeType.MULTIPLE)[0]);
+
             // A price past 7 integer digits is sent as 0.
             c.Controls["receiptPriceTextBox"].Text = "12345678";
             Assert.EndsWith(";Price=0", ReadAll(c, DataExchangeType.MULTIPLE)[0]);
@@ -308,6 +319,11 @@ namespace Tests
                 Assert.Equal(new[] { 0, 2 }.Concat(Enumerable.Range(32, 32)),
                     tree.Nodes[0].Nodes.Cast<TreeNode>().Where(n => n.Checked).Select(n => n.Index));
                 Assert.EndsWith("Rights=-1;Rights2=5", ReadAll(c, DataExchangeType.MULTIPLE)[1]);
+
+                // Rights read afresh are not overwritten by a tick in the tree of the role picked before.
+                c.SetValues(Record("Task", 1, "Role", 1, "Name", "Kierownik", "Rights", "0", "Rights2", "0"), DataExchangeType.MULTIPLE, false);
+                tree.Nodes[0].Nodes[5].Checked = true;
+                Assert.EndsWith("Rights=0;Rights2=0", ReadAll(c, DataExchangeType.MULTIPLE)[1]);
                 form.Close();
             }
         }

@@ -104,6 +104,7 @@ namespace Tests
             dc.Add("bool", "1");
             dc.Add("cur", "12,50");
             dc.Add("int", "17");
+            dc.Add("long", "5901234123457");
             dc.Add("empty", "");
             dc.Add("char", "XY");
             dc.Add("tax", "2300");
@@ -114,6 +115,7 @@ namespace Tests
             dc.ConvertToType("bool", DataCollection.DataFieldType.DataFieldBool);
             dc.ConvertToType("cur", DataCollection.DataFieldType.DataFieldCurrency);
             dc.ConvertToType("int", DataCollection.DataFieldType.DataFieldInt);
+            dc.ConvertToType("long", DataCollection.DataFieldType.DataFieldInt);
             dc.ConvertToType("empty", DataCollection.DataFieldType.DataFieldInt);
             dc.ConvertToType("char", DataCollection.DataFieldType.DataFieldChar);
             dc.ConvertToType("tax", DataCollection.DataFieldType.DataFieldTaxRate);
@@ -123,6 +125,7 @@ namespace Tests
             Assert.Equal(true, dc.Get("bool").Value);
             Assert.Equal(12.5m, dc.Get("cur").Value);
             Assert.Equal(17, dc.Get("int").Value);
+            Assert.Equal(5901234123457L, dc.Get("long").Value);
             Assert.True(dc.Get("empty").IsDbNull);
             Assert.Equal('X', dc.Get("char").Value);
             Assert.Equal(2300m, ((tax)dc.Get("tax").Value).Value);
