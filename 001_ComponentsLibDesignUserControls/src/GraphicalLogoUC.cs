@@ -532,10 +532,10 @@ namespace ComponentsLib.DesignUserControls
         {
             int offset;
 
-            int width = (int)(w / 8);
+            int width = w / 8;
             if (w % 8 > 0)
                 width++;
-            int pos = (int)(x / 8);
+            int pos = x / 8;
 
             offset = y * width + pos;
             offset += 4; // skip image dimensions

@@ -115,7 +115,7 @@ namespace ComponentsLib.DesignUserControls
                         // Values above UInt32.MaxValue are stored as 4294967290.
                         if (haloValue > UInt32.MaxValue)
                         {
-                            haloValue = (uint)UInt32.MaxValue - 5;
+                            haloValue = UInt32.MaxValue - 5;
                         }
 
 

@@ -188,7 +188,7 @@ namespace ServiceApp
     public bool AddField(string name, double value)
     {
       //addovanje u kolekciju
-      fieldData.Add(name, (object)value);
+      fieldData.Add(name, value);
 
       //paket nije spreman za slanje
       packetReady = false;

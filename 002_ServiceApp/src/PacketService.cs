@@ -947,7 +947,7 @@ namespace ServiceApp
             packet.RawData.Add((byte)actualPacket.PacketID[0]);
             packet.RawData.Add((byte)actualPacket.PacketID[1]);
             packet.RawData.Add((byte)actualPacket.PacketID[2]);
-            packet.RawData.Add((byte)13);
+            packet.RawData.Add(13);
 
             // Parse all fields
             for (int i2 = 0; i2 < actualPacket.PacketFields.Count; i2++)
@@ -958,7 +958,7 @@ namespace ServiceApp
                 {
                     return false;
                 }
-                packet.RawData.Add((byte)13);
+                packet.RawData.Add(13);
             }
 
             ArgsCRC = null;
@@ -1020,7 +1020,7 @@ namespace ServiceApp
                 }
             }
             packet.RawData.Add((byte)ControlChar.ESC);
-            packet.RawData.Add((byte)0x5C);
+            packet.RawData.Add(0x5C);
 
             return true;
         }
@@ -2654,7 +2654,7 @@ namespace ServiceApp
                         {
                             b = data[pos];
 
-                            if (b == (int)0x5C)
+                            if (b == 0x5C)
                                 endlineFind = true;
                             else
                             {
@@ -3008,7 +3008,7 @@ namespace ServiceApp
                             val = long.Parse(valString);
                         }
                         value = val;
-                        tax converseTax = new tax((decimal)val);
+                        tax converseTax = new tax(val);
                         if (packet != null)
                             packet.AddField(actualField.Name, converseTax);
                         break;
@@ -3143,7 +3143,7 @@ namespace ServiceApp
                         }
                         // The packet stores the raw unscaled number, while the return value is
                         // scaled.
-                        amount converseAmount = new amount((decimal)valLong);
+                        amount converseAmount = new amount(valLong);
 
                         value = val;
                         if (packet != null)
@@ -3198,7 +3198,7 @@ namespace ServiceApp
                                 }
                             }
                         }
-                        totaltax converseTotaltax = new totaltax((decimal)valLong);
+                        totaltax converseTotaltax = new totaltax(valLong);
                         value = val;
                         if (packet != null)
                             packet.AddField(actualField.Name, converseTotaltax);
@@ -3531,7 +3531,7 @@ namespace ServiceApp
                             val = long.Parse(valString);
                         }
                         value = val;
-                        tax converseTax = new tax((decimal)val);
+                        tax converseTax = new tax(val);
                         if (packet != null)
                             packet.AddField(actualField.Name, converseTax);
                         break;
@@ -3662,7 +3662,7 @@ namespace ServiceApp
                                 }
                             }
                         }
-                        amount converseAmount = new amount((decimal)valLong);
+                        amount converseAmount = new amount(valLong);
 
                         value = val;
                         if (packet != null)
@@ -3717,7 +3717,7 @@ namespace ServiceApp
                                 }
                             }
                         }
-                        totaltax converseTotaltax = new totaltax((decimal)valLong);
+                        totaltax converseTotaltax = new totaltax(valLong);
                         value = val;
                         if (packet != null)
                             packet.AddField(actualField.Name, converseTotaltax);
@@ -3815,7 +3815,7 @@ namespace ServiceApp
                             break;
                         }
                 }
-                crc_wyj[(3 - i)] = (char)c;
+                crc_wyj[(3 - i)] = c;
             }
             return new string(crc_wyj);
         }
@@ -3877,7 +3877,7 @@ namespace ServiceApp
                             break;
                         }
                 }
-                wyj[(1 - i)] = (char)c;
+                wyj[(1 - i)] = c;
             }
             return new string(wyj);
         }
@@ -4686,7 +4686,7 @@ namespace ServiceApp
                                         finalizacja.Clear();
                                         finalizacja.Add("TaskType", "#00");
                                         finalizacja.Add("DataPacketName", "E#00");
-                                        finalizacja.Add("Task", (char)'E');
+                                        finalizacja.Add("Task", 'E');
                                         finalizacja.Add("Type", 0);
                                         finalizacja.Add("Start", "");
                                         finalizacja.Add("Stop", "");
@@ -5527,7 +5527,7 @@ namespace ServiceApp
                                         finalizacja.Clear();
                                         finalizacja.Add("TaskType", "#00");
                                         finalizacja.Add("DataPacketName", "E#00");
-                                        finalizacja.Add("Task", (char)'E');
+                                        finalizacja.Add("Task", 'E');
                                         finalizacja.Add("Type", 0);
                                         finalizacja.Add("Start", "");
                                         finalizacja.Add("Stop", "");

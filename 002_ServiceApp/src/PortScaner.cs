@@ -62,7 +62,7 @@ namespace ServiceApp
                     return (byte)m_Port.ReadByte();
 
                 if (m_Break)
-                    return (byte)0;
+                    return 0;
 
                 Thread.Sleep(20);
             }

@@ -173,7 +173,7 @@ namespace ServiceApp {
                 if (plusik % recordsOnPage == 0 || plusik == numbersOfPlu) {
 
                     // Percentage of pages done so far; with 3 pages the bar shows 33, 66 and 100.
-                    int procent = (int)(((float)pageCounter / (float)pagetotal) * 100f);
+                    int procent = (int)(((float)pageCounter / pagetotal) * 100f);
                     // This starts at 1 again for every page, so the check only skips percentages
                     // of 0 or 1.
                     int ostatni = 1;

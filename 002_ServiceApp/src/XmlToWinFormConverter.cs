@@ -57,11 +57,11 @@ namespace ServiceApp
                 // a missing one throws.
                 x = Convert.ToInt32(componentNode.Attributes["x"].Value);
                 y = Convert.ToInt32(componentNode.Attributes["y"].Value);
-                ((Control)uc).Location = new Point(x, y);
+                uc.Location = new Point(x, y);
                 uc.Width = Convert.ToInt32(componentNode.Attributes["width"].Value);
                 uc.Height = Convert.ToInt32(componentNode.Attributes["height"].Value);
                 uc.Name = componentNode.Attributes["name"].Value;
-                ((Control)uc).Text = componentNode.Attributes["text"].Value;
+                uc.Text = componentNode.Attributes["text"].Value;
 
                 connectionWithField = componentNode.Attributes["connectionWithField"].Value;
                 uc.ConnectionWithField = connectionWithField;
@@ -111,7 +111,7 @@ namespace ServiceApp
                 // Controls are added to the panel in document order, so later ones are drawn above
                 // earlier ones.
                 formPanel.Controls.Add(uc);
-                cInfo = new ControlInformation(uc, uc.X, uc.Y, uc.Width, uc.Height, uc.Name, ((Control)uc).Text, uc.Description, uc.ConnectionWithField);
+                cInfo = new ControlInformation(uc, uc.X, uc.Y, uc.Width, uc.Height, uc.Name, uc.Text, uc.Description, uc.ConnectionWithField);
 
                 controls.Add(cInfo);
             }

@@ -525,7 +525,7 @@ namespace TypesLib
                     case DataFieldType.DataFieldCurrency:
                         // Bool and currency placeholders are boxed Int32 zero, not false or 0m.
                         // Code that unboxes them as bool or decimal throws InvalidCastException.
-                        field.Value = (Int32)(0);
+                        field.Value = 0;
                         break;
 
                     case DataFieldType.DataFieldNull:
