@@ -637,10 +637,10 @@ namespace ComponentsLib.DesignUserControls
             }
 
             // create a string from the StringBuilder
-            string wtf = sb.ToString();
+            string bits = sb.ToString();
 
             // convert to an array
-            char[] chars = wtf.ToCharArray();
+            char[] chars = bits.ToCharArray();
 
             // reverse the array
             Array.Reverse(chars);
@@ -683,10 +683,10 @@ namespace ComponentsLib.DesignUserControls
             }
 
             // create a string from the StringBuilder
-            string wtf = sb.ToString();
+            string bits = sb.ToString();
 
             // convert to an array
-            char[] chars = wtf.ToCharArray();
+            char[] chars = bits.ToCharArray();
 
             // reverse the array
             Array.Reverse(chars);

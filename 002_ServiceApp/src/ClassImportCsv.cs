@@ -152,14 +152,14 @@ namespace ServiceApp
                     {
                         if (!lineNameAndValueCountMissmatch)
                         {
-                            string asd = ServiceApp.Properties.wizard.linesNoMatch1 + lineCounter + " " + ServiceApp.Properties.wizard.linesNoMatch2;
+                            string message = ServiceApp.Properties.wizard.linesNoMatch1 + lineCounter + " " + ServiceApp.Properties.wizard.linesNoMatch2;
                             string challengeListOfFields = ListNamesWithValues(splitedCsvLine);
-                            asd = asd + "\n\n" + ServiceApp.Properties.wizard.linesNoMatch5 + challengeListOfFields;
-                            asd = asd + "\n\n" + ServiceApp.Properties.wizard.linesNoMatch3;
+                            message = message + "\n\n" + ServiceApp.Properties.wizard.linesNoMatch5 + challengeListOfFields;
+                            message = message + "\n\n" + ServiceApp.Properties.wizard.linesNoMatch3;
 
 
 
-                            MsgBox mb = new MsgBox(asd, ServiceApp.Properties.Resources.Warning);
+                            MsgBox mb = new MsgBox(message, ServiceApp.Properties.Resources.Warning);
                             mb.SetButtons(new[] { ServiceApp.Properties.wizard.skip, ServiceApp.Properties.wizard.cancel });
                             mb.SetCheckbox(ServiceApp.Properties.wizard.linesNoMatch4);
                             mb.ShowDialog();
