@@ -947,7 +947,7 @@ namespace ServiceApp
             packet.RawData.Add((byte)actualPacket.PacketID[0]);
             packet.RawData.Add((byte)actualPacket.PacketID[1]);
             packet.RawData.Add((byte)actualPacket.PacketID[2]);
-            packet.RawData.Add(13);
+            packet.RawData.Add((byte)ControlChar.CR);
 
             // Parse all fields
             for (int i2 = 0; i2 < actualPacket.PacketFields.Count; i2++)
@@ -958,7 +958,7 @@ namespace ServiceApp
                 {
                     return false;
                 }
-                packet.RawData.Add(13);
+                packet.RawData.Add((byte)ControlChar.CR);
             }
 
             ArgsCRC = null;
@@ -2380,7 +2380,7 @@ namespace ServiceApp
                             // and ETX are not read as field data.
                             for(int fi = pos; fi<data.Count-3;fi++)
                             {
-                                if (data[fi] == 13)
+                                if (data[fi] == (byte)ControlChar.CR)
                                 {
                                     len = offset;
                                     break;
@@ -3351,7 +3351,7 @@ namespace ServiceApp
                         string valString = "";
                         for (int i = 0; i < len; i++)
                         {
-                            if (actualFieldRawData[i] == 0x0D)
+                            if (actualFieldRawData[i] == (byte)ControlChar.CR)
                                 break;
                             if ((actualFieldRawData[i] >= 0x30 &&
                                 actualFieldRawData[i] <= 0x39) || actualFieldRawData[i] == 0x2D || ((actualFieldRawData[i] >= 0x41 && actualFieldRawData[i] <= 0x46)))
