@@ -197,7 +197,7 @@ namespace ComponentsLib.DesignUserControls
                 if (cat.Attributes["id"] != null)
                 {
                     // int.Parse throws if an id is not numeric.
-                    int id = int.Parse(cat.Attributes["id"].Value.ToString());
+                    int id = int.Parse(cat.Attributes["id"].Value);
                     k = new CustomMenuItem(id, getItemDescription(cat));
                     categories.Add(k);
                     categoryCount++;
@@ -215,7 +215,7 @@ namespace ComponentsLib.DesignUserControls
             {
                 if (func.Attributes["id"] != null)
                 {
-                    int id = int.Parse(func.Attributes["id"].Value.ToString());
+                    int id = int.Parse(func.Attributes["id"].Value);
                     k = new CustomMenuItem(id, getItemDescription(func));
                     functions.Add(k);
                     visibleCount++;
@@ -249,7 +249,7 @@ namespace ComponentsLib.DesignUserControls
             XmlNodeList KeyLabels = keyCode.SelectNodes("./label");
             foreach (XmlNode n in KeyLabels)
             {
-                if (n.Attributes["lang"].Value.ToString().Equals(language))
+                if (n.Attributes["lang"].Value.Equals(language))
                     return n.InnerText;
             }
             return "No item Label";

@@ -442,7 +442,7 @@ namespace ComponentsLib.DesignUserControls
                 // Every label must carry a lang attribute; without it Attributes["lang"] is null
                 // and this line throws. An option with no label in the current language gets empty
                 // text.
-                if (label.Attributes["lang"].Value.ToString() == language)
+                if (label.Attributes["lang"].Value == language)
                 {
                     return label.InnerText;
                 }

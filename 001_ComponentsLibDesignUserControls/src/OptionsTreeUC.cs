@@ -147,7 +147,7 @@ namespace ComponentsLib.DesignUserControls
             XmlNodeList nodes = node.SelectNodes("./label");
             foreach (XmlNode labelNode in nodes)
             {
-                if (labelNode.Attributes["lang"].Value.ToString() == language) return labelNode.InnerText;
+                if (labelNode.Attributes["lang"].Value == language) return labelNode.InnerText;
             }
             return "";
         }

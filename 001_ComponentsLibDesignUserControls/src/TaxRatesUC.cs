@@ -38,7 +38,7 @@ namespace ComponentsLib.DesignUserControls
         /// </summary>
         void ptuACustomTextBox_Validating(object sender, CancelEventArgs e)
         {
-            string s = ((TextBox)sender).Text.ToString().Replace(".", ",");
+            string s = ((TextBox)sender).Text.Replace(".", ",");
 
             if (s.Length > 0)
             {

@@ -205,7 +205,7 @@ namespace ComponentsLib.DesignUserControls
             {
                 // Each <label> must carry a lang attribute. The comparison is exact and
                 // case-sensitive, and the first matching label wins.
-                if (node.Attributes["lang"].Value.ToString() == language)    /* takeLangElement */
+                if (node.Attributes["lang"].Value == language)    /* takeLangElement */
                 {
                     return node.InnerText;
                 }
@@ -223,7 +223,7 @@ namespace ComponentsLib.DesignUserControls
             foreach (XmlNode node1 in labelNodeList)
             {
                 // The same lang rule applies as in getRightsLabel.
-                if (node1.Attributes["lang"].Value.ToString() == language)    /* takeLangElement */
+                if (node1.Attributes["lang"].Value == language)    /* takeLangElement */
                 {
                     return node1.InnerText;
                 }

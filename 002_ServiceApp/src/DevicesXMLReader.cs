@@ -64,13 +64,13 @@ namespace ServiceApp
                     case "Device":
                         // The name and type attributes are required: if either is missing,
                         // dereferencing null throws.
-                        name = node.Attributes["name"].Value.ToString();
-                        type = node.Attributes["type"].Value.ToString();
+                        name = node.Attributes["name"].Value;
+                        type = node.Attributes["type"].Value;
                         // Optional attributes fall back to "" so that no value is carried over
                         // from the previous device.
                         if (node.Attributes["version"] != null)
                         {
-                            version = node.Attributes["version"].Value.ToString();
+                            version = node.Attributes["version"].Value;
                         }
                         else
                         {
@@ -78,7 +78,7 @@ namespace ServiceApp
                         }
                         if (node.Attributes["sendName"] != null)
                         {
-                            sendName = node.Attributes["sendName"].Value.ToString();
+                            sendName = node.Attributes["sendName"].Value;
                         }
                         else
                         {
@@ -245,7 +245,7 @@ namespace ServiceApp
                 {
                     case "Packet":
 
-                        string packetID = node.Attributes["id"].Value.ToString();
+                        string packetID = node.Attributes["id"].Value;
 
                         res.Add(packetID);
                         break;

@@ -154,11 +154,11 @@ namespace ServiceApp
                         case "Description":
                             // The comparison is case-sensitive, so the lang attribute must match
                             // exactly; with no match the text stays "".
-                            if (childNode.Attributes["lang"] != null && childNode.Attributes["lang"].Value.ToString() == language)
+                            if (childNode.Attributes["lang"] != null && childNode.Attributes["lang"].Value == language)
                                 EC.Description = childNode.InnerText;
                             break;
                         case "AdditionalDescription":
-                            if (childNode.Attributes["lang"] != null && childNode.Attributes["lang"].Value.ToString() == language)
+                            if (childNode.Attributes["lang"] != null && childNode.Attributes["lang"].Value == language)
                                 EC.AdditionalDescription = childNode.InnerText;
                             break;
                         default:

@@ -651,7 +651,7 @@ namespace ServiceApp
                         MenuVNew = true;
 
                 if (((XmlElement)menuPoolNode).SelectNodes("icon").Count > 0)
-                    MenuImagePath = ((XmlElement)menuPoolNode).SelectNodes("icon")[0].Attributes["src"].Value.ToString();
+                    MenuImagePath = ((XmlElement)menuPoolNode).SelectNodes("icon")[0].Attributes["src"].Value;
 
                 MenuImageFullPath = System.Windows.Forms.Application.StartupPath + "\\" + GlobalSettings.DATA_FOLDER + "\\icons\\" + MenuImagePath;
 
@@ -667,7 +667,7 @@ namespace ServiceApp
                 XmlNodeList MenuItems = ((XmlElement)menuPoolNode).SelectNodes("Packet");
                 foreach (XmlNode menuItem in MenuItems)
                 {
-                    string packetId = ((XmlElement)menuItem).Attributes["id"].Value.ToString();
+                    string packetId = ((XmlElement)menuItem).Attributes["id"].Value;
                     string MenuItemCaption = "";
                     string MenuItemReportXslt = "general";
                     bool ReportUsed = false;
@@ -679,27 +679,27 @@ namespace ServiceApp
                     MenuItemCaptions = ((XmlElement)menuItem).SelectNodes("lang[@value='" + AppSettings.Language.ToLower() + "']");
                     // Every packet ID in the menu configuration must be a key in AvailablePackets,
                     // or the indexer throws while the menu is being built.
-                    AvailablePoolItemTemp = AvailablePackets[((XmlElement)menuItem).Attributes["id"].Value.ToString()];
+                    AvailablePoolItemTemp = AvailablePackets[((XmlElement)menuItem).Attributes["id"].Value];
 
                     // Packets the selected device does not list as supported are left out of its
                     // menu.
-                    if (device.ListOfSupportedPacketIDs.Contains(((XmlElement)menuItem).Attributes["id"].Value.ToString()))
+                    if (device.ListOfSupportedPacketIDs.Contains(((XmlElement)menuItem).Attributes["id"].Value))
                     {
                         if (((XmlElement)menuItem).Attributes["report"] != null)
                         {
-                            ReportUsed = Boolean.Parse(((XmlElement)menuItem).Attributes["report"].Value.ToString());
+                            ReportUsed = Boolean.Parse(((XmlElement)menuItem).Attributes["report"].Value);
                             // A report item must also have a reportXslFile node under its language
                             // node.
                             MenuItemReportXslt = MenuItemCaptions[0].SelectNodes("reportXslFile")[0].InnerText;
                         }
                         if (((XmlElement)menuItem).Attributes["formName"] != null)
-                            MenuItemCaption = ((XmlElement)menuItem).Attributes["formName"].Value.ToString();
+                            MenuItemCaption = ((XmlElement)menuItem).Attributes["formName"].Value;
                         if (((XmlElement)menuItem).Attributes["buttons"] != null)
-                            buttonsVisibility = ((XmlElement)menuItem).Attributes["buttons"].Value.ToString();
+                            buttonsVisibility = ((XmlElement)menuItem).Attributes["buttons"].Value;
                         if (((XmlElement)menuItem).Attributes["newFormModel"] != null)
                             newFormModel = bool.Parse(((XmlElement)menuItem).Attributes["newFormModel"].Value);
                         if (((XmlElement)menuItem).Attributes["check"] != null)
-                            VisualiseInMenu = bool.Parse(((XmlElement)menuItem).Attributes["check"].Value.ToString());
+                            VisualiseInMenu = bool.Parse(((XmlElement)menuItem).Attributes["check"].Value);
 
                         string ItemName = AvailablePoolItemTemp.PacketDescription;
                         XmlNodeList itemDisplayName = MenuItemCaptions[0].SelectNodes("displayName");
