@@ -53,11 +53,7 @@ namespace ServiceApp
                 StreamReader sr = new StreamReader(csvFileName, System.Text.Encoding.Default);
                 sr.Peek();
                 System.Text.Encoding enc = sr.CurrentEncoding;
-                byte[] preamble = enc.GetPreamble();
-                if (BytesAt(fileBytes, 0, preamble))
-                {
-                    wskaznikPozycjiKonca = preamble.Length;
-                }
+                wskaznikPozycjiKonca = PreambleLength(fileBytes, enc);
 
                 
                 List<TableEntry> tablesToImport = new List<TableEntry>();
@@ -128,6 +124,15 @@ namespace ServiceApp
             }
         }
 
+        /// <summary>
+        /// Where the first line starts: after enc's byte order mark when the file begins with it.
+        /// </summary>
+        internal static long PreambleLength(byte[] data, System.Text.Encoding enc)
+        {
+            byte[] preamble = enc.GetPreamble();
+            return BytesAt(data, 0, preamble) ? preamble.Length : 0;
+        }
+
         internal static long NextLinePosition(byte[] data, long pos, string line, System.Text.Encoding enc)
         {
             pos += enc.GetByteCount(line);
@@ -142,7 +147,7 @@ namespace ServiceApp
             return pos;
         }
 
-        internal static bool BytesAt(byte[] data, long pos, byte[] pattern)
+        private static bool BytesAt(byte[] data, long pos, byte[] pattern)
         {
             if (pattern.Length == 0 || pos + pattern.Length > data.Length)
             {

@@ -212,9 +212,7 @@ namespace ServiceApp
                 // file makes ReadLine return null, the byte count throws, and the catch also
                 // returns null.
                 line = reader.ReadLine();
-                if (ClassCsvImport.BytesAt(fileBytes, 0, reader.CurrentEncoding.GetPreamble()))
-                    currentLinePosiotion = reader.CurrentEncoding.GetPreamble().Length;
-                currentLinePosiotion = ClassCsvImport.NextLinePosition(fileBytes, currentLinePosiotion, line, reader.CurrentEncoding);
+                currentLinePosiotion = ClassCsvImport.NextLinePosition(fileBytes, ClassCsvImport.PreambleLength(fileBytes, reader.CurrentEncoding), line, reader.CurrentEncoding);
 
                 if (!line.Contains("[TANGOEXPORT]"))
                         return null; 
