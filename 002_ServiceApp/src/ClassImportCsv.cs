@@ -31,6 +31,7 @@ namespace ServiceApp
         {
             // The reader is closed on every path when the method returns. csvOffset must be a
             // position that falls at the start of a line.
+            byte[] fileBytes = File.ReadAllBytes(csvFile);
             StreamReader sr = new StreamReader(csvFile,System.Text.Encoding.Default);
             try
             {
@@ -72,11 +73,11 @@ namespace ServiceApp
             sr.DiscardBufferedData();
             while (true)
             {
-                // The loop stops at the end of the file, or when lengthRead reaches csvLen.
-                int terminatorLength;
-                line = ReadLineCounted(sr, out terminatorLength);
+                // The loop stops at the end of the file, or when lengthRead reaches csvLen. Lines
+                // are counted in bytes as GetAvaibleTablesToImport counts them.
+                line = sr.ReadLine();
                 if (line == null) break;
-                lengthRead += sr.CurrentEncoding.GetByteCount(line) + terminatorLength;
+                lengthRead = ClassCsvImport.NextLinePosition(fileBytes, csvOffset + lengthRead, line, sr.CurrentEncoding) - csvOffset;
                 lineCounter++;
                 // Progress is a percentage of csvLen. If csvLen is 0, this divides by zero. Lines
                 // longer than expected can push the value past 100.
@@ -308,33 +309,6 @@ namespace ServiceApp
             {
                 sr.Close();
             }
-        }
-
-        private static string ReadLineCounted(StreamReader sr, out int terminatorLength)
-        {
-            System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            terminatorLength = 0;
-            int c;
-            while ((c = sr.Read()) != -1)
-            {
-                if (c == '\n')
-                {
-                    terminatorLength = 1;
-                    return sb.ToString();
-                }
-                if (c == '\r')
-                {
-                    terminatorLength = 1;
-                    if (sr.Peek() == '\n')
-                    {
-                        sr.Read();
-                        terminatorLength = 2;
-                    }
-                    return sb.ToString();
-                }
-                sb.Append((char)c);
-            }
-            return sb.Length > 0 ? sb.ToString() : null;
         }
 
         public static string ListNamesWithValues(string[] line)
