@@ -600,6 +600,10 @@ namespace ServiceApp
         /// <returns></returns>
         public bool Send()
         {
+            // The previous session is joined first, so two threads never share the port or the
+            // lists.
+            if (comunicationThread != null)
+                comunicationThread.Join();
             // Flags are reset before the frames are built, so a run that fails leaves no state
             // from the last run.
             dataCollectionComplete = false;
@@ -620,10 +624,6 @@ namespace ServiceApp
                 }
             }
 
-            // The previous session is joined first, so two threads never share the port or the
-            // lists.
-            if (comunicationThread != null)
-                comunicationThread.Join();
             ThreadStart threadAction = null;
             switch (device)
             {
