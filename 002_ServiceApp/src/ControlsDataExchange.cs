@@ -1983,6 +1983,7 @@ namespace ServiceApp
 
                 if (!m_ExchangeDoneEvent.WaitOne(1000))
                 {
+                    m_DataExchangeMutex.ReleaseMutex();
                     return;
                 }
 
