@@ -1435,11 +1435,10 @@ namespace ServiceApp
 
                     for (int i = 0; i < m_controlsList.Count; i++)
                     {
-                        // Events always go to the master control, once for each control in the
-                        // list, so they need a master to be present.
+                        // Events go to each control in the list.
                         if (context.operationType == TransmisionDataOperationType.doEvent)
                         {
-                            ((IUserControlComponent)m_controlsList[m_MasterDataSourceControlAtIndex].Control).OnDataExchangeEvent(context.eventToExchange, context.to.param);
+                            ((IUserControlComponent)m_controlsList[i].Control).OnDataExchangeEvent(context.eventToExchange, context.to.param);
                         }
                         else
                         {
