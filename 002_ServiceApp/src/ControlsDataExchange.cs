@@ -1804,11 +1804,11 @@ namespace ServiceApp
             CommunicationContext context = (CommunicationContext)c;
 
 
-            // Calls from another thread run the procedure once on the UI thread through Invoke.
-            // After that, execution still goes on in the calling thread.
+            // Calls from another thread run the procedure on the UI thread through Invoke and
+            // give back its result.
             if (m_mainFormToSynchronize.Thread != System.Threading.Thread.CurrentThread)
             {
-                m_mainFormToSynchronize.Invoke(new onDataExchangeEvent_Delegate(DataExchangeProcedure), c);
+                return (bool)m_mainFormToSynchronize.Invoke(new onDataExchangeEvent_Delegate(DataExchangeProcedure), c);
             }
 
 
