@@ -1646,10 +1646,14 @@ namespace ServiceApp.wizard
                         selectedKind = "I#04";
 
                     List<string> toImport = new List<string>();
-                    foreach (string k in listBoxPicked.Items)
+                    // The list box belongs to the UI thread, so its items are read there.
+                    Dispatcher.Invoke((Action)(() =>
                     {
-                        toImport.Add(GetResxNameByValue(k));
-                    }
+                        foreach (string k in listBoxPicked.Items)
+                        {
+                            toImport.Add(GetResxNameByValue(k));
+                        }
+                    }));
 
                     // Defaults are converted to packet names before the table description is
                     // built.
