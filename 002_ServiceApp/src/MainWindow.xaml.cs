@@ -1880,7 +1880,8 @@ namespace ServiceApp
                 ReceiveAllFromFiscalDevice.IsEnabled = false;
                 workingOffline = true;
                 this.workOfflineImage.Opacity = 0.5;
-                SaveButton.IsEnabled = true;
+                // The help page that stays shown has nothing to save.
+                SaveButton.IsEnabled = SelectedMenuItemField == null || SelectedMenuItemField.FormName != "HelpUC";
             }
             else
             {
