@@ -143,7 +143,8 @@ namespace ServiceApp
                 }
                 else if(result1 == MessageBoxResult.Cancel)
                 {
-                    twoCodes.IsChecked = false;
+                    // Cancel restores the saved value, as No on the second prompt does.
+                    twoCodes.IsChecked = Properties.Settings.Default.TwoCodes;
                     return false;
                 }
             }
