@@ -49,14 +49,16 @@ namespace ServiceApp
 
         /// <summary>
         /// Provider handed to controls for reading packet data from the database. When GetFirst
-        /// finds nothing, it tries once to repair the table from device defaults, or once to read
-        /// the packet from the device into the database, and then queries again.
+        /// finds nothing, it tries once to repair the table from device defaults, then once to read
+        /// the packet from the device into the database, and queries again after each.
         /// </summary>
         public DataCollection GlobalDbDataAccess(ref  DbDataCallbackHandle dbDataCallbackHandle, string PacketName, string[] Columns, string SelectCondition, bool GetFirst, string orderBy, string groupBy)
         {
             DataCollection dc = null;
             
             bool noResultNeedInvokeCommunication = false;
+            // Each call may repair once.
+            readAllConnectedData = null;
 
 
             // With no packet name the default packet is used, and the device read fallback is
@@ -98,8 +100,8 @@ namespace ServiceApp
                 if (GetFirst && (dc == null || dbDataCallbackHandle.handleObject == null) && m_defaultPacketId != PacketName)
                 {
                     // Both conditions together mean readAllConnectedData is not true. The repair
-                    // branch is taken in that case, and it resets the flag to null before filling
-                    // defaults.
+                    // branch is taken in that case, and it sets the flag to true before filling
+                    // defaults, so a pass that still finds nothing goes on to the device read.
                     if ((readAllConnectedData != null && readAllConnectedData == false)  ||
                          readAllConnectedData == null){
 
@@ -118,7 +120,7 @@ namespace ServiceApp
                         }
 
                         // do not allow repeating of this repair code ...
-                        readAllConnectedData = null;
+                        readAllConnectedData = true;
                        // repair know missing default data ...
                         FillDefaultTableWithDefaultsIfNeed(GlobalSettings.defaultDataForSelectedDevice, pd);
                     }
