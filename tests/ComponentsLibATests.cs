@@ -406,18 +406,28 @@ namespace Tests
         [Fact]
         public void HeaderB00KeepsLinesAndTheirAttributes()
         {
-            Header_B00_UC header = new Header_B00_UC();
-            DataCollection record = Record(("Line1Text", "SKLEP"), ("Line1Attributes", 3), ("Line2Text", "ul. Dluga 1"), ("Line2Attributes", 1),
-                ("Line3Text", "NIP {123}\\"), ("Line3Attributes", 0), ("Line4Text", ""), ("Line4Attributes", 0),
-                ("Line5Text", ""), ("Line5Attributes", 0), ("Line6Text", ""), ("Line6Attributes", 0));
-            using (Host(header))
+            // The second header has empty lines between filled ones; the lines after them load too.
+            DataCollection[] records =
             {
-                header.SetValues(record, DataExchangeType.normal, true);
-                DataCollection back = header.GetValues(DataExchangeType.normal, true);
-                for (int line = 1; line <= 6; line++)
+                Record(("Line1Text", "SKLEP"), ("Line1Attributes", 3), ("Line2Text", "ul. Dluga 1"), ("Line2Attributes", 1),
+                    ("Line3Text", "NIP {123}\\"), ("Line3Attributes", 0), ("Line4Text", ""), ("Line4Attributes", 0),
+                    ("Line5Text", ""), ("Line5Attributes", 0), ("Line6Text", ""), ("Line6Attributes", 0)),
+                Record(("Line1Text", "SKLEP"), ("Line1Attributes", 1), ("Line2Text", ""), ("Line2Attributes", 0),
+                    ("Line3Text", ""), ("Line3Attributes", 0), ("Line4Text", "ul. Dluga 1"), ("Line4Attributes", 3),
+                    ("Line5Text", "NIP 123"), ("Line5Attributes", 0), ("Line6Text", ""), ("Line6Attributes", 0)),
+            };
+            foreach (DataCollection record in records)
+            {
+                Header_B00_UC header = new Header_B00_UC();
+                using (Host(header))
                 {
-                    Assert.Equal(record.Get("Line" + line + "Text").Value, back.Get("Line" + line + "Text").Value);
-                    Assert.Equal(record.Get("Line" + line + "Attributes").Value, back.Get("Line" + line + "Attributes").Value);
+                    header.SetValues(record, DataExchangeType.normal, true);
+                    DataCollection back = header.GetValues(DataExchangeType.normal, true);
+                    for (int line = 1; line <= 6; line++)
+                    {
+                        Assert.Equal(record.Get("Line" + line + "Text").Value, back.Get("Line" + line + "Text").Value);
+                        Assert.Equal(record.Get("Line" + line + "Attributes").Value, back.Get("Line" + line + "Attributes").Value);
+                    }
                 }
             }
         }

@@ -233,9 +233,12 @@ namespace ComponentsLib.DesignUserControls
 						// The attribute value must be a boxed int, or this cast throws.
 						attr = (int)values.Get(String.Format("Line{0}Attributes", count + 1)).Value;
 
-                        // The first empty line ends loading. Any later lines in the collection are
-                        // not shown.
-                        if (value2.Length > 0)
+                        // An empty line is kept while a later line has text. The first empty line
+                        // with no text after it ends loading.
+                        bool textFollows = false;
+                        for (int later = count + 1; later < GlobalSettings.selectedDeviceHeaderLineCount; later++)
+                            textFollows |= values.Get(String.Format("Line{0}Text", later + 1)).Value.ToString().Length > 0;
+                        if (value2.Length > 0 || textFollows)
 					    {
                                 // \pard resets paragraph formatting per line, so a line without
                                 // the centered bit comes back left aligned.

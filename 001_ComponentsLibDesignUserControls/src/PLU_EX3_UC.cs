@@ -700,10 +700,12 @@ namespace ComponentsLib.DesignUserControls
         /// <summary>
         /// Any failure here clears the name label: a header click (RowIndex -1), an empty index
         /// cell, or a precision outside 0 to 3. Setting the combos fires their handlers, which
-        /// write the same values back to selectedPLU.
+        /// write the same values back to selectedPLU. The selection is dropped first, so a click on
+        /// the header or the new row leaves no PLU picked for delete or the flag and combo boxes.
         /// </summary>
         private void dataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            selectedPLU = null;
             try
             {
                 DataGridViewRow row = dataGridView1.Rows[e.RowIndex];
@@ -727,7 +729,10 @@ namespace ComponentsLib.DesignUserControls
 
         /// <summary>
         /// A row with no index yet gets -1, so getPLUByIndex creates a new PLU with the next Index
-        /// and EAN. Both are written back into the row.
+        /// and EAN. Both are written back into the row. Name, price and discount are taken from
+        /// their cells on every edit; tandem, department, PTU and description only from the cell
+        /// just edited, as rows loaded from the device show no tandem and the PTU box beside the
+        /// grid changes the PLU's PTU too.
         /// </summary>
         private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
@@ -753,10 +758,12 @@ namespace ComponentsLib.DesignUserControls
             {
                 Tandem = dataGridView1.Rows[e.RowIndex].Cells["tandemColumn"].Value.ToString();
             }
+			// Text that is not a whole number leaves the PLU's discount as it was (below).
 			int discountIndex = -1;
+			bool discountIsNumber = true;
 			if (row.Cells["discountIndexColumn"].Value != null)
 			{
-				discountIndex = int.Parse(dataGridView1.Rows[e.RowIndex].Cells["discountIndexColumn"].Value.ToString());
+				discountIsNumber = int.TryParse(dataGridView1.Rows[e.RowIndex].Cells["discountIndexColumn"].Value.ToString(), out discountIndex);
 			}
 			int rowIndex = -1;
 			if (row.Cells["indexColumn"].Value != null)
@@ -774,10 +781,57 @@ namespace ComponentsLib.DesignUserControls
                 }
                 selectedPLU.Name = Name;
                 selectedPLU.Price = Price;
-                selectedPLU.Tandem = Tandem;
+                if (currentColumnIndex == tandemColumn.Index)
+                {
+                    selectedPLU.Tandem = Tandem;
+                }
+                // A new row keeps -1, as when its discount cell is empty; the cell shows the kept
+                // value again.
+                if (!discountIsNumber)
+                {
+                    discountIndex = rowIndex == -1 ? -1 : selectedPLU.DiscountIndex;
+                    row.Cells["discountIndexColumn"].Value = discountIndex;
+                }
 				selectedPLU.DiscountIndex = discountIndex;
+                setFromComboCell(row, currentColumnIndex);
 				row.Cells["indexColumn"].Value = selectedPLU.Index;
                 row.Cells["eanColumn"].Value = selectedPLU.Ean; 
+            }
+        }
+
+        /// <summary>
+        /// Stores in selectedPLU what was picked in the department, PTU or description cell. The
+        /// department and description cells show names, turned back into their ids here; the empty
+        /// description is -1. A name not in the lists, or an empty department or PTU cell, leaves
+        /// the PLU's value as it was.
+        /// </summary>
+        private void setFromComboCell(DataGridViewRow row, int columnIndex)
+        {
+            object value = row.Cells[columnIndex].Value;
+            string text = value == null ? "" : value.ToString();
+            if (columnIndex == departmentColumn.Index)
+            {
+                DepartmentNameIDTouple department = departments.FirstOrDefault(d => d.Name == text);
+                if (department != null)
+                    selectedPLU.Department = department.Id;
+            }
+            else if (columnIndex == ptuComboBoxColumn.Index)
+            {
+                if (text != "")
+                    selectedPLU.Ptu = text;
+            }
+            else if (columnIndex == descriptionIndexColumn.Index)
+            {
+                if (text == "")
+                {
+                    selectedPLU.DescriptionIndex = -1;
+                }
+                else
+                {
+                    DescriptionNameIDTouple description = descriptions.FirstOrDefault(d => d.DescriptionTitle == text);
+                    if (description != null)
+                        selectedPLU.DescriptionIndex = description.DescriptionIndex;
+                }
             }
         }
 

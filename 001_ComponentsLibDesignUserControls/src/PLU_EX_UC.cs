@@ -214,7 +214,9 @@ namespace ComponentsLib.DesignUserControls
         private void dataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
         {
             // A header click gives RowIndex -1, and the blank new-row has a null index. Both throw
-            // here and end in the catch, which clears the label.
+            // here and end in the catch, which clears the label. The selection is dropped first, so
+            // then no PLU is picked either: delete-one and the combo boxes reach no hidden record.
+            selectedPLU = null;
             try
             {
                 DataGridViewRow row = dataGridView1.Rows[e.RowIndex];
