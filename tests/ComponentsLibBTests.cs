@@ -179,15 +179,38 @@ namespace Tests
                 form.Controls.Add(c);
                 form.Show();
                 DataGridViewRow row = grid.Rows[grid.NewRowIndex];
-                grid.CurrentCell = row.Cells["nameColumn"];
-                grid.BeginEdit(false);
-                grid.EditingControl.Text = name;
-                grid.EndEdit();
+                TypeIntoCell(grid, row.Index, "nameColumn", name);
                 string[] shown = { row.Cells["indexColumn"].Value.ToString(), row.Cells["eanColumn"].Value.ToString() };
                 form.Controls.Remove(c);
                 form.Close();
                 return shown;
             }
+        }
+
+        /// <summary>
+        /// Types text into a cell (in a combo cell: picks the item with that text) and ends the
+        /// edit, as a user does. The grid's control must be shown.
+        /// </summary>
+        private static void TypeIntoCell(DataGridView grid, int row, string column, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            grid.BeginEdit(false);
+            if (grid.EditingControl is ComboBox box)
+                box.SelectedIndex = box.Items.IndexOf(text);
+            else
+                grid.EditingControl.Text = text;
+            Assert.True(grid.EndEdit());
+        }
+
+        /// <summary>
+        /// Calls the control's handler of a grid cell event as the grid would, where Mono's grid
+        /// does not raise it: a click on the header (row -1), or an edit that ends with text the
+        /// cell refuses.
+        /// </summary>
+        private static void CallGridHandler(SuperUserCtrl c, string handler, int column, int row)
+        {
+            c.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(c, new object[] { c.Controls["dataGridView1"], new DataGridViewCellEventArgs(column, row) });
         }
 
         [Fact]
@@ -202,25 +225,36 @@ namespace Tests
             Assert.Equal(new[] { "3", "5901234123458" }, TypeNameIntoNewRow(c, "Chleb"));
             Assert.All(ReadAll(c, DataExchangeType.DELETE_ALL), r => Assert.StartsWith("Task=0;", r));
             Assert.StartsWith("Task=1;", ReadAll(c, DataExchangeType.MULTIPLE)[0]);
+
+            // A click on the header after a pick leaves no PLU picked, so delete-one sends none.
+            CallGridHandler(c, "dataGridView1_CellClick", 0, 1);
+            Assert.StartsWith("Task=0;EAN=5901234123457;Index=2;", Assert.Single(ReadAll(c, DataExchangeType.DELETE_ONE)));
+            CallGridHandler(c, "dataGridView1_CellClick", 0, -1);
+            Assert.Empty(ReadAll(c, DataExchangeType.DELETE_ONE));
         }
 
         [Fact]
         public void PluEx3SortsByTandemMapsZAndGivesNewPluTheNextEan()
         {
             SuperUserCtrl c = Create("PLU_EX3_UC");
+            Dictionary<string, DataCollection[]> tables = new Dictionary<string, DataCollection[]>
+            {
+                { "0", new[] { Record("A", "2300", "B", "800", "C", "500", "D", "0", "E", "9999", "F", "9999", "G", "9899") } },
+                { "H", new[] { Record("DeptID", 1, "Name", "Pieczywo"), Record("DeptID", 2, "Name", "Nabiał") } },
+                { "H#01", new[] { Record("DescriptionIndex", 0, "DescriptionTitle", "Opis"), Record("DescriptionIndex", 1, "DescriptionTitle", "Drugi opis") } },
+            };
+            int next = 0;
             GlobalDbDataAccess db = (ref DbDataCallbackHandle h, string table, string[] columns, string where, bool first, string order, string group) =>
             {
-                if (!first) return null;
-                if (table == "0") return Record("A", "2300", "B", "800", "C", "500", "D", "0", "E", "9999", "F", "9999", "G", "9899");
-                if (table == "H") return Record("DeptID", 1, "Name", "Pieczywo");
-                return Record("DescriptionIndex", 0, "DescriptionTitle", "Opis");
+                next = first ? 0 : next;
+                return next < tables[table].Length ? tables[table][next++] : null;
             };
             c.SetGlobalProviders(db, null, null, null);
 
             DataCollection[] device = { Plu(1, "5901234123457", "10", "A"), Plu(2, "5901234123464", "9", "Z"), Plu(3, "5901234123440", "", "B") };
             for (int i = 0; i < device.Length; i++)
             {
-                device[i].Add("DiscountIndex", 0);
+                device[i].Add("DiscountIndex", 3);
                 device[i].Add("DescriptionIndex", i - 1);
                 c.SetValues(device[i], DataExchangeType.MULTIPLE, i == 0);
             }
@@ -229,6 +263,28 @@ namespace Tests
 
             // A name typed into the new row makes a new PLU after the highest index and EAN.
             Assert.Equal(new[] { "4", "5901234123465" }, TypeNameIntoNewRow(c, "Nowy"));
+
+            // What is picked in the grid is kept, and the tandem the grid does not show stays.
+            // Discount text that is no number keeps the discount; Mono's grid refuses such text,
+            // so it is put in and the edit ended by hand.
+            DataGridView grid = (DataGridView)c.Controls["dataGridView1"];
+            using (Form form = new Form())
+            {
+                form.Controls.Add(c);
+                form.Show();
+                TypeIntoCell(grid, 0, "nameColumn", "Chleb");
+                TypeIntoCell(grid, 0, "departmentColumn", "Nabiał");
+                TypeIntoCell(grid, 0, "ptuComboBoxColumn", "C");
+                TypeIntoCell(grid, 0, "descriptionIndexColumn", "Drugi opis");
+                grid.Rows[0].Cells["discountIndexColumn"].Value = "abc";
+                CallGridHandler(c, "dataGridView1_CellEndEdit", grid.Columns["discountIndexColumn"].Index, 0);
+                // After a click on the header no PLU is picked, so the PTU box changes none.
+                CallGridHandler(c, "dataGridView1_CellClick", 0, -1);
+                ((ComboBox)c.Controls["ptuComboBox"]).SelectedIndex = 3;
+                form.Controls.Remove(c);
+            }
+            Assert.Equal(Dump(device[0]).Replace("Towar 1", "Chleb").Replace("Department=1", "Department=2").Replace("PTU=A", "PTU=C").Replace("DescriptionIndex=-1", "DescriptionIndex=1"),
+                ReadAll(c, DataExchangeType.MULTIPLE).Single(r => r.Contains(";Index=1;")));
         }
 
         [Fact]
