@@ -1304,6 +1304,7 @@ namespace ServiceApp.DatabaseAccess
                     catch(Exception e1)
                     {
                         MessageBox.Show(e1.Message, e1.TargetSite.Name, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        return false;
                     }
 
                 return true;
