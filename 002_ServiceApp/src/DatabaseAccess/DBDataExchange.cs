@@ -905,9 +905,10 @@ namespace ServiceApp.DatabaseAccess
                         SQLiteTransaction sqlTRansaction = handle.DbCommand.Connection.BeginTransaction();
                         handle.DbCommand.CommandText = "delete from \"" + TableName + "\"";
                         handle.DbCommand.ExecuteNonQuery();
-                        AddOrUpdateInDB(handle, data);
-
-                        sqlTRansaction.Commit();
+                        if (AddOrUpdateInDB(handle, data))
+                            sqlTRansaction.Commit();
+                        else
+                            sqlTRansaction.Rollback();
                         Logger.Write(handle.DbCommand.CommandText);
                         return null;
 
