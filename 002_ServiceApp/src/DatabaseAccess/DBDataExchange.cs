@@ -829,14 +829,14 @@ namespace ServiceApp.DatabaseAccess
                         {
                             for (int y = 0; y < associatedPacket.PacketFields[i].VirtualFields.Length; y++)
                             {
-                                if (!handle.tableSchema.ContainsKey(associatedPacket.PacketFields[i].Name))
+                                if (!handle.tableSchema.ContainsKey(associatedPacket.PacketFields[i].VirtualFields[y].Name))
                                 {
                                     columnsToAdd.Add("'" + VirtualDataFieldToDefinition(associatedPacket.PacketFields[i].VirtualFields[y]) + "' " +
                                         DataCollectionTypeToNativeDbType(GetTypeOfPacketFieldType(associatedPacket.PacketFields[i].VirtualFields[y].Type)) + " ");
                                 }
                                 else
                                 {
-                                    if (!CompareTypes(associatedPacket.PacketFields[i].Type, handle.tableSchema[associatedPacket.PacketFields[i].Name].DataType))
+                                    if (!CompareTypes(associatedPacket.PacketFields[i].VirtualFields[y].Type, handle.tableSchema[associatedPacket.PacketFields[i].VirtualFields[y].Name].DataType))
                                     {
                                         throw new Exception("Wrong column data type: " + data.Get(i).Name);
                                     }
