@@ -110,6 +110,16 @@ namespace Tests
                 Assert.Equal("Index", item.ColumnName);
                 Assert.True(item.MarkedAsPrimary);
             }
+
+            // The first free value of a column starts at the requested minimum, whatever lies below it.
+            db.DbConnection = new System.Data.SQLite.SQLiteConnection("Data Source=" + Path.GetTempFileName());
+            db.DbConnection.Open();
+            Assert.True(db.RunCustomQuery("create table 'T'('DataFieldInt!Code!P' INTEGER, 'DataFieldString!Name!' TEXT, 'DataFieldInt!Index!' INTEGER); insert into 'T' values (1, 'a', 1), (2, 'b', 2), (10, 'c', 3)"));
+            Dictionary<string, DBDataExchange.TableSchemaItem> schema = new Dictionary<string, DBDataExchange.TableSchemaItem> { { "Code", new DBDataExchange.TableSchemaItem("'DataFieldInt!Code!P' INTEGER ", true) } };
+            Assert.Equal(5, db.GetFirstFreeIntForColumn("T", schema, "Code", 5));
+            Assert.True(db.RunCustomQuery("update 'T' set \"DataFieldInt!Code!P\" = 3 where \"DataFieldInt!Code!P\" = 10"));
+            Assert.Equal(5, db.GetFirstFreeIntForColumn("T", schema, "Code", 5));
+            Assert.Equal(4, db.GetFirstFreeIntForColumn("T", schema, "Code", 2));
         }
     }
 }

@@ -1700,6 +1700,8 @@ namespace ServiceApp.DatabaseAccess
                     continue;
 
                 currentRowValue = long.Parse(rd.GetValue(0).ToString());
+                if (currentRowValue < minRequestedValue)
+                    continue;
 
                 if (minRequestedValue < currentRowValue)
                 {
