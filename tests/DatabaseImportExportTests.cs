@@ -120,6 +120,19 @@ namespace Tests
             Assert.True(db.RunCustomQuery("update 'T' set \"DataFieldInt!Code!P\" = 3 where \"DataFieldInt!Code!P\" = 10"));
             Assert.Equal(5, db.GetFirstFreeIntForColumn("T", schema, "Code", 5));
             Assert.Equal(4, db.GetFirstFreeIntForColumn("T", schema, "Code", 2));
+
+            // A record with no key field is deleted by all its fields, the last one here being Index.
+            // The delete is logged beside the last open database, a Windows path in the settings.
+            Type settings = typeof(DBDataExchange).Assembly.GetType("ServiceApp.Properties.Settings");
+            settings.GetProperty("LastOpenDatabase").SetValue(settings.GetProperty("Default").GetValue(null), "DBNAME=t;PATH=" + Path.GetTempPath().Replace('/', '\\') + "t.db;");
+            Packet packet = new Packet("T");
+            packet.addField(new PacketField { Name = "Name", Type = "str" });
+            packet.addField(new PacketField { Name = "Index", Type = "int" });
+            DataCollection record = new DataCollection("T");
+            record.Add("Name", "b");
+            record.Add("Index", 2);
+            Assert.True(db.DeleteDCinDB("T", record, packet));
+            Assert.Equal(2, db.RunCustomScalar("select count(*) from 'T'"));
         }
     }
 }
