@@ -133,6 +133,9 @@ namespace Tests
             record.Add("Index", 2);
             Assert.True(db.DeleteDCinDB("T", record, packet));
             Assert.Equal(2, db.RunCustomScalar("select count(*) from 'T'"));
+
+            // The connection may be finalized before the DBDataExchange holding it; its finalizer must not throw then.
+            db.DbConnection.Dispose();
         }
     }
 }

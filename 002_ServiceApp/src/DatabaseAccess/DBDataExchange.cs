@@ -30,7 +30,14 @@ namespace ServiceApp.DatabaseAccess
         {
             if (DbConnection != null)
             {
-                DbConnection.Close();
+                try
+                {
+                    DbConnection.Close();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The connection's own finalizer may have run first.
+                }
             }
         }
 
