@@ -110,6 +110,32 @@ namespace Tests
                 Assert.Equal("Index", item.ColumnName);
                 Assert.True(item.MarkedAsPrimary);
             }
+
+            // The first free value of a column starts at the requested minimum, whatever lies below it.
+            db.DbConnection = new System.Data.SQLite.SQLiteConnection("Data Source=" + Path.GetTempFileName());
+            db.DbConnection.Open();
+            Assert.True(db.RunCustomQuery("create table 'T'('DataFieldInt!Code!P' INTEGER, 'DataFieldString!Name!' TEXT, 'DataFieldInt!Index!' INTEGER); insert into 'T' values (1, 'a', 1), (2, 'b', 2), (10, 'c', 3)"));
+            Dictionary<string, DBDataExchange.TableSchemaItem> schema = new Dictionary<string, DBDataExchange.TableSchemaItem> { { "Code", new DBDataExchange.TableSchemaItem("'DataFieldInt!Code!P' INTEGER ", true) } };
+            Assert.Equal(5, db.GetFirstFreeIntForColumn("T", schema, "Code", 5));
+            Assert.True(db.RunCustomQuery("update 'T' set \"DataFieldInt!Code!P\" = 3 where \"DataFieldInt!Code!P\" = 10"));
+            Assert.Equal(5, db.GetFirstFreeIntForColumn("T", schema, "Code", 5));
+            Assert.Equal(4, db.GetFirstFreeIntForColumn("T", schema, "Code", 2));
+
+            // A record with no key field is deleted by all its fields, the last one here being Index.
+            // The delete is logged beside the last open database, a Windows path in the settings.
+            Type settings = typeof(DBDataExchange).Assembly.GetType("ServiceApp.Properties.Settings");
+            settings.GetProperty("LastOpenDatabase").SetValue(settings.GetProperty("Default").GetValue(null), "DBNAME=t;PATH=" + Path.GetTempPath().Replace('/', '\\') + "t.db;");
+            Packet packet = new Packet("T");
+            packet.addField(new PacketField { Name = "Name", Type = "str" });
+            packet.addField(new PacketField { Name = "Index", Type = "int" });
+            DataCollection record = new DataCollection("T");
+            record.Add("Name", "b");
+            record.Add("Index", 2);
+            Assert.True(db.DeleteDCinDB("T", record, packet));
+            Assert.Equal(2, db.RunCustomScalar("select count(*) from 'T'"));
+
+            // The connection may be finalized before the DBDataExchange holding it; its finalizer must not throw then.
+            db.DbConnection.Dispose();
         }
     }
 }

@@ -30,7 +30,14 @@ namespace ServiceApp.DatabaseAccess
         {
             if (DbConnection != null)
             {
-                DbConnection.Close();
+                try
+                {
+                    DbConnection.Close();
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The connection's own finalizer may have run first.
+                }
             }
         }
 
@@ -829,14 +836,14 @@ namespace ServiceApp.DatabaseAccess
                         {
                             for (int y = 0; y < associatedPacket.PacketFields[i].VirtualFields.Length; y++)
                             {
-                                if (!handle.tableSchema.ContainsKey(associatedPacket.PacketFields[i].Name))
+                                if (!handle.tableSchema.ContainsKey(associatedPacket.PacketFields[i].VirtualFields[y].Name))
                                 {
                                     columnsToAdd.Add("'" + VirtualDataFieldToDefinition(associatedPacket.PacketFields[i].VirtualFields[y]) + "' " +
                                         DataCollectionTypeToNativeDbType(GetTypeOfPacketFieldType(associatedPacket.PacketFields[i].VirtualFields[y].Type)) + " ");
                                 }
                                 else
                                 {
-                                    if (!CompareTypes(associatedPacket.PacketFields[i].Type, handle.tableSchema[associatedPacket.PacketFields[i].Name].DataType))
+                                    if (!CompareTypes(associatedPacket.PacketFields[i].VirtualFields[y].Type, handle.tableSchema[associatedPacket.PacketFields[i].VirtualFields[y].Name].DataType))
                                     {
                                         throw new Exception("Wrong column data type: " + data.Get(i).Name);
                                     }
@@ -905,9 +912,10 @@ namespace ServiceApp.DatabaseAccess
                         SQLiteTransaction sqlTRansaction = handle.DbCommand.Connection.BeginTransaction();
                         handle.DbCommand.CommandText = "delete from \"" + TableName + "\"";
                         handle.DbCommand.ExecuteNonQuery();
-                        AddOrUpdateInDB(handle, data);
-
-                        sqlTRansaction.Commit();
+                        if (AddOrUpdateInDB(handle, data))
+                            sqlTRansaction.Commit();
+                        else
+                            sqlTRansaction.Rollback();
                         Logger.Write(handle.DbCommand.CommandText);
                         return null;
 
@@ -1304,6 +1312,7 @@ namespace ServiceApp.DatabaseAccess
                     catch(Exception e1)
                     {
                         MessageBox.Show(e1.Message, e1.TargetSite.Name, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        return false;
                     }
 
                 return true;
@@ -1698,6 +1707,8 @@ namespace ServiceApp.DatabaseAccess
                     continue;
 
                 currentRowValue = long.Parse(rd.GetValue(0).ToString());
+                if (currentRowValue < minRequestedValue)
+                    continue;
 
                 if (minRequestedValue < currentRowValue)
                 {
