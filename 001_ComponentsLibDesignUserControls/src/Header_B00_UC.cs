@@ -224,6 +224,12 @@ namespace ComponentsLib.DesignUserControls
 
                     value += "\\viewkind4\\uc1";
                     
+                    // Lines up to the last one with text are loaded, empty ones among them too.
+                    int lastTextLine = -1;
+                    for (int line = 0; line < GlobalSettings.selectedDeviceHeaderLineCount; line++)
+                        if (values.Get(String.Format("Line{0}Text", line + 1)).Value.ToString().Length > 0)
+                            lastTextLine = line;
+
                     for (int count = 0; count < GlobalSettings.selectedDeviceHeaderLineCount; count++)
 				    {
 					    int attr = this.headerRichTextBox.Text.Length;
@@ -233,12 +239,7 @@ namespace ComponentsLib.DesignUserControls
 						// The attribute value must be a boxed int, or this cast throws.
 						attr = (int)values.Get(String.Format("Line{0}Attributes", count + 1)).Value;
 
-                        // An empty line is kept while a later line has text. The first empty line
-                        // with no text after it ends loading.
-                        bool textFollows = false;
-                        for (int later = count + 1; later < GlobalSettings.selectedDeviceHeaderLineCount; later++)
-                            textFollows |= values.Get(String.Format("Line{0}Text", later + 1)).Value.ToString().Length > 0;
-                        if (value2.Length > 0 || textFollows)
+                        if (count <= lastTextLine)
 					    {
                                 // \pard resets paragraph formatting per line, so a line without
                                 // the centered bit comes back left aligned.
