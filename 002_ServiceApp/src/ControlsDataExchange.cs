@@ -42,7 +42,6 @@ namespace ServiceApp
         Packet m_defaultPacketDefForExchange = null;
         public Packet DefaultPacketDefForExchange { get { return m_defaultPacketDefForExchange; } }
 
-        bool? readAllConnectedData = null;
         
         UC_BaseEditForm m_baseForm;
         MainWindow mainWindow;
@@ -58,7 +57,7 @@ namespace ServiceApp
             
             bool noResultNeedInvokeCommunication = false;
             // Each call may repair once.
-            readAllConnectedData = null;
+            bool? readAllConnectedData = null;
 
 
             // With no packet name the default packet is used, and the device read fallback is
